@@ -80,30 +80,30 @@ public class AnimationMovieClipController : MonoBehaviour {
     }
 
     /// <summary>
-    /// __times counts full cycles and is ignored when __infinite is true. Frame callbacks fire once
+    /// times counts full cycles and is ignored when __infinite is true. Frame callbacks fire once
     /// per play, as soon as the counter reaches their frame number.
     /// </summary>
     public void PlayAnimation(
         string pName,
         Action __actionAfter,
-        bool __isNeedFirstFrameBack,
-        bool __infinite,
-        int __times,
-        float __delayBetweenFrames,
-        int __frameForAction,
-        Action __actionFrame,
+        bool __isNeedFirstFrameBack = false,
+        bool __infinite = false,
+        int times = 1,
+        float delay = 0.03f,
+        int startTrigger = 0,
+        Action action = null,
         int __frameForSecondAction = 0,
         Action __secondActionFrame = null,
         Action pActionStartCycle = null)
     {
 
-        timesToPlay = __times;
+        timesToPlay = times;
         animationIsInfinite = __infinite;
         actionToPlayAfterEnd = __actionAfter;
         shouldBackToFirstFrame = __isNeedFirstFrameBack;
 
-        frameNumberAction = __frameForAction;
-        actionToPlayAfterFrame = __actionFrame;
+        frameNumberAction = startTrigger;
+        actionToPlayAfterFrame = action;
 
         frameNumberAnotherAction = __frameForSecondAction;
         actionToPlayAfterAnotherFrame = __secondActionFrame;
@@ -126,7 +126,7 @@ public class AnimationMovieClipController : MonoBehaviour {
 
         // Delay 0 shows the first frame at once. Calling this again while playing adds a second
         // repeating invoke.
-        InvokeRepeating("_PlayCurrentFrame", 0, __delayBetweenFrames);
+        InvokeRepeating("_PlayCurrentFrame", 0, delay);
     }
 
     public void ChangeDelayBetweenFrames(float pNewDelay) {
@@ -151,7 +151,7 @@ public class AnimationMovieClipController : MonoBehaviour {
         }
         SetCurrentFrame();
         // The counter advances after drawing, so it equals the number of frames already shown.
-        // With __frameForAction 3, the action runs once the third frame has been drawn.
+        // With startTrigger 3, the action runs once the third frame has been drawn.
         frameCounter++;
 
         // Resetting to 0 here lets the action checks below compare against 0 on loop, yet they
@@ -174,7 +174,7 @@ public class AnimationMovieClipController : MonoBehaviour {
     }
 
     void _EndPlayAnimation() {
-        // With __times 0 and finite play, the count goes to -1 and never equals 0, so the
+        // With times 0 and finite play, the count goes to -1 and never equals 0, so the
         // animation loops.
         timesToPlay--;
         if (!animationIsInfinite && timesToPlay == 0) {
@@ -202,7 +202,7 @@ public class AnimationMovieClipController : MonoBehaviour {
     /// <summary>
     /// Draws one frame without playing, and it also replaces the sequence used by later ticks.
     /// </summary>
-    public void SetConcreteFrame(string __nameAnimation, int __frameNum) {
+    public void SetConcreteFrame(string __nameAnimation, int __frameNum = 0) {
         animationFrameArray = sequenceArray[__nameAnimation]._frames;
         frameCounter = __frameNum;
         SetCurrentFrame();

@@ -196,7 +196,7 @@ public class BossController : MovieClipBase {
         if (__other.tag == "CannonBall")
         {
             // A cannonball explodes itself as well as hitting the boss; sharp objects only hit.
-            GameObject __newExplosion = __other.GetComponent<CannonBallController>().Explode(gameObject);
+            __other.GetComponent<CannonBallController>().Explode(gameObject);
             Explode(__other.gameObject);
         }
         else if(__other.tag == "Sharp")

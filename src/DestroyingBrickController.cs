@@ -199,7 +199,7 @@ public class DestroyingBrickController : MovieClipBase {
 
 	void PauseBeforeFullDestroy()
 		{
-		((MonoBehaviour)GetMainChild()).gameObject.SetActive(false);
+		GetMainChild().gameObject.SetActive(false);
 
 		// Destruction waits 5 seconds, leaving time for the pieces to spread.
 		Invoke("DestroyMovieClip", 5.0f);

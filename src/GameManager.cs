@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using Assets.Core.Scripts;
 using GoogleMobileAds.Api;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;

@@ -2,7 +2,6 @@ using System.Collections;
 
 using UnityEngine;
 
-using Utility;
 
 /// <summary>
 /// Stake that rises on a button message, kills or breaks what enters its trigger, waits

@@ -1,0 +1,6 @@
+public enum AdType
+{
+	INTERSTICIAL,
+	VIDEO,
+	REWARDED
+}

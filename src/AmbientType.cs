@@ -1,0 +1,8 @@
+public enum AmbientType
+{
+	NIGHT_1,
+	NIGHT_2,
+	WIND,
+	RAIN,
+	VOLCANO
+}

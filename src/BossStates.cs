@@ -1,0 +1,8 @@
+public enum BossStates
+{
+	IN_CLOUD,
+	IDLE,
+	RECOVERING,
+	DAMAGING,
+	DYING
+}

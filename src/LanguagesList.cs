@@ -1,0 +1,11 @@
+public enum LanguagesList
+{
+	None,
+	English,
+	Russian,
+	Turkish,
+	Japanese,
+	ChineseSimplified,
+	ChineseTraditional,
+	Arabic
+}

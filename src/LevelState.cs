@@ -1,0 +1,13 @@
+public enum LevelState
+{
+	CLOSED = 0,
+	NOT_OPENED = 0,
+	LEVEL_STATE_CLOSED = 0,
+	OPENED = 1,
+	LEVEL_STATE_OPENED = 1,
+	PASSED_1 = 2,
+	PASSED_2 = 3,
+	PASSED_3 = 4,
+	PASSED_4 = 5,
+	LEVEL_STATE_SUPER = 5
+}

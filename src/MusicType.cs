@@ -1,0 +1,6 @@
+public enum MusicType
+{
+	MainMenu,
+	CommonLevel,
+	BossLevel
+}

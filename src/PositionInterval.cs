@@ -1,0 +1,5 @@
+public enum PositionInterval
+{
+	X,
+	Y
+}

@@ -1,0 +1,9 @@
+public enum RoomState
+{
+	CLOSED = 0,
+	ROOM_STATE_CLOSED = 0,
+	OPENED = 1,
+	ROOM_STATE_OPENED = 1,
+	PASSED = 2,
+	ROOM_STATE_FULL_COMPLETED = 2
+}

@@ -1,0 +1,5 @@
+public enum SortingLayersMovieClip
+{
+	Default,
+	Moon
+}
