@@ -258,9 +258,8 @@ public class BossController : MovieClipBase {
     {
         GameObject __newPiece;
         PieceController __pieceController;
-        // The loop stops one short of the end, so the last entry is never spawned; one piece per
-        // frame spreads the cost.
-        for (int i = 0; i < pieces.Length - 1; i++)
+        // One piece per frame spreads the cost.
+        for (int i = 0; i < pieces.Length; i++)
         {
             __newPiece = Instantiate(pieces[i]);
             __newPiece.transform.position = transform.position;
@@ -278,7 +277,7 @@ public class BossController : MovieClipBase {
     {
         GameObject __newPiece;
         PieceController __pieceController;
-        for (int i = 0; i < piecesForExplosion.Length - 1; i++)
+        for (int i = 0; i < piecesForExplosion.Length; i++)
         {
             __newPiece = Instantiate(piecesForExplosion[i]);
             __newPiece.transform.position = transform.position + new Vector3(Random.Range(-0.8f,0.8f),Random.Range(-0.8f, 0.8f));

@@ -218,7 +218,7 @@ public class CannonController : MonoBehaviour {
 					_aimPosition = pos;
 					_aimPosition = new Vector3 (Mathf.Clamp (_aimPosition.x, _dulo.position.x, float.PositiveInfinity), Mathf.Clamp (_aimPosition.y, _dulo.position.y, float.PositiveInfinity), 0);
 					_RotateDulo (_aimPosition);
-					string noBombScenario = "deformat";
+					string noBombScenario = "deformatNoBombs";
 					// Under 30 degrees the flat recoil animation is used, at or above it the
 					// deformed one.
 					if (_duloRotation < 30f) {

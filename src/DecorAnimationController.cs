@@ -140,9 +140,9 @@ public class DecorAnimationController : MovieClipBase
 
 
 
-				// Integer Random.Range excludes the maximum, so with the default 4 this gives 1 to
-				// 3 repeats.
-				int numTimes = Random.Range(1, maxTimesPerAnimation);
+				// Integer Random.Range excludes the maximum, so maxTimesPerAnimation + 1 allows 1
+				// through maxTimesPerAnimation repeats.
+				int numTimes = Random.Range(1, maxTimesPerAnimation + 1);
 
 				if(concreteTimes > 0)
 				{

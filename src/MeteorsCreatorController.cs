@@ -95,9 +95,8 @@ public class MeteorsCreatorController : MonoBehaviour {
         MeteoritTypes __randomMeteoritType = _meteoritTypes[Random.Range(0,_meteoritTypes.Length)];
 
         float __startX = Random.Range(posTopLeft.position.x, posTopRight.position.x);
-        // Mathf.Tan takes radians, so degree = 45 is read as 45 radians, not 45°. Meteors move
-        // left as they fall when the tangent is positive.
-        float __endX =  __startX - (posTopLeft.position.y - posBottomY.position.y) * Mathf.Tan(degree) ;
+        // Meteors move left as they fall when the tangent is positive.
+        float __endX =  __startX - (posTopLeft.position.y - posBottomY.position.y) * Mathf.Tan(degree * Mathf.Deg2Rad) ;
 
         __meteorController.InitMeteorit(__randomMeteoritType.speed, __randomMeteoritType.framesDelay ,new Vector3(__startX, posTopLeft.position.y, 0), new Vector3(__endX,posBottomY.position.y, 0));
     }

@@ -253,10 +253,8 @@ public class MonsterBoxController : StaticMovieClip
 		{
 			var _piece = _pieceControllers[i];
 
-			// X spans -6..5, so pieces lean slightly left; with force 3.5 a piece gets an x
-			// impulse between -21 and 17.5.
 			Vector3 _direction = new Vector3(
-				Random.Range(-6f, 5f),
+				Random.Range(-6f, 6f),
 				Random.Range(6f, 8f),
 				0f);
 			

@@ -127,7 +127,7 @@ public class Utils
         {
             // Rooms are scanned from 1 until the first missing level key. The room holding that
             // gap still adds its earlier levels. PASSED_1 scores 1, PASSED_2 scores 2, and any
-            // other state above CLOSED scores 3.
+            // better state scores 3.
             for (int i = 1; i < 21; i++)
             {
                 string levelKey = "c" + iRoom + "-" + i;
@@ -137,7 +137,7 @@ public class Utils
                     break;
                 }
                 LevelState level_state = (LevelState)PlayerPrefs.GetInt(levelKey);
-                if (level_state > LevelState.CLOSED)
+                if (level_state > LevelState.OPENED)
                 {
                     result += (level_state == LevelState.PASSED_1) ? 1 : (level_state == LevelState.PASSED_2) ? 2 : 3;
                 }

@@ -162,7 +162,7 @@ public class WinPanelController : PanelBase {
 			string _eLevelKey = "e" + _ripsNum;
 
 			LevelState lvlState = LevelController.levelController.earnedLevelState;
-			_scullCount = LevelController.levelController.bombs1Sculls;
+			_scullCount = 1;
 			audioSourceForSounds.clip = common_scull1_clip;
 
 			if (lvlState == LevelState.PASSED_2) {
