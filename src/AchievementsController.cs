@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Collections.Generic;
 
 public class AchievementsController
 {
@@ -20,6 +21,8 @@ public class AchievementsController
 	}
 
 	private static AchievementsController instance;
+
+	private HashSet<string> _reporting = new HashSet<string>();
 
 	private Achievement[] _achievements = new Achievement[] {
 		new Achievement("achievement_skull_collector", "Skull Collector", "Earn 30 skulls",
@@ -56,7 +59,7 @@ public class AchievementsController
 	{
 		foreach (Achievement achievement in _achievements)
 		{
-			if (PlayerPrefs.GetInt(Constants.ACHIEVEMENT_PREFIX + achievement.id) == 1 || !achievement.isReached())
+			if (_reporting.Contains(achievement.id) || PlayerPrefs.GetInt(Constants.ACHIEVEMENT_PREFIX + achievement.id) == 1 || !achievement.isReached())
 			{
 				continue;
 			}
@@ -66,8 +69,10 @@ public class AchievementsController
 
 	private void Report(Achievement pAchievement)
 	{
+		_reporting.Add(pAchievement.id);
 		Social.ReportProgress(pAchievement.id, 100.0, (bool success) => {
-			if (!success || PlayerPrefs.GetInt(Constants.ACHIEVEMENT_PREFIX + pAchievement.id) == 1)
+			_reporting.Remove(pAchievement.id);
+			if (!success)
 			{
 				return;
 			}
