@@ -7,5 +7,9 @@ public static class Scenes
     {
         EngineLoop.RegisterScene("_init", BootScene.Build);
         EngineLoop.RegisterScene("_mainMenu", MainMenuScene.Build);
+        EngineLoop.RegisterScene("_roomSelector", SelectorScenes.BuildRoomSelector);
+        EngineLoop.RegisterScene("_levelSelector", SelectorScenes.BuildLevelSelector);
+        EngineLoop.RegisterScene("_levelsEliminatorSelector", SelectorScenes.BuildEliminatorSelector);
+        EngineLoop.RegisterScene("_videoBoss", SelectorScenes.BuildVideoBoss);
     }
 }

@@ -73,7 +73,8 @@ public static class Start
         }
     }
 
-    /// <summary>Calls a public handler on a component of the named active object, as its Button does.</summary>
+    /// <summary>Calls a public handler on a component of the named active object, as its Button does; an object
+    /// argument is found by name.</summary>
     public static string Press(string objectName, string method, string arg)
     {
         GameObject go = GameObject.Find(objectName);
@@ -87,7 +88,10 @@ public static class Start
             if (arg != null)
             {
                 Type t = m.GetParameters()[0].ParameterType;
-                args = new[] { t.IsEnum ? Enum.Parse(t, arg) : t == typeof(object) ? arg : Convert.ChangeType(arg, t, CultureInfo.InvariantCulture) };
+                args = new[] { t.IsEnum ? Enum.Parse(t, arg) : t == typeof(object) ? arg : t == typeof(GameObject) ? GameObject.Find(arg) : Convert.ChangeType(arg, t, CultureInfo.InvariantCulture) };
+                // An object argument is the pressed button itself: a disabled Button calls nothing.
+                Button button = args[0] is GameObject pressed ? pressed.GetComponent<Button>() : null;
+                if (button != null && !button.enabled) return "button " + arg + " is disabled\n";
             }
             try { m.Invoke(c, args); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
