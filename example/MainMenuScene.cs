@@ -15,8 +15,50 @@ public static class MainMenuScene
         mm.logoRolyPoly = B.Image("logoRolyPoly", canvas.transform).gameObject;
         mm.logoMonsters = B.Image("logoMonsters", canvas.transform).gameObject;
         mm.logoGameIMG = B.Image("logoGame", canvas.transform);
-        B.Button("playButton", canvas.transform);
+        Panels.Loc("label", B.Button("playButton", canvas.transform).transform, "_loc_play");
         B.Button("optionsButton", canvas.transform);
         B.Button("achievementsButton", canvas.transform);
+        mm.OptionsPrefab = Options();
+        mm.ShopPrefab = Panels.Shop();
+        mm.InfoPanel = Info();
+        mm.CloseGamePanelPrefab = Panels.Panel<QuitGameMessage>("QuitMessage").gameObject;
+        Panels.Loc("message", mm.CloseGamePanelPrefab.transform, "_loc_quitQuestion");
+        mm.messageBoxAboutFreeBombsPrefab = Panels.FreeBombsBox();
     }
+
+    private static GameObject Options()
+    {
+        OptionsPanelController o = Panels.Panel<OptionsPanelController>("OptionsPanel", true);
+        o.shouldBeDestroyedWhenDropUp = true;
+        Transform t = o.parentForMove;
+        o.musicButton = Switch("musicButton", t);
+        o.soundButton = Switch("soundButton", t);
+        o.icloudButton = Switch("icloudButton", t);
+        o.redBloodToggle = B.Ui("redBloodToggle", t).AddComponent<Toggle>();
+        o.redBloodLabel = Panels.Loc("redBloodLabel", o.redBloodToggle.transform, "_loc_redBlood");
+        return o.gameObject;
+    }
+
+    /// <summary>A settings button whose "off" child shows when its setting is off.</summary>
+    private static Image Switch(string name, Transform parent)
+    {
+        GameObject b = B.Button(name, parent);
+        B.Image("off", b.transform);
+        return b.GetComponent<Image>();
+    }
+
+    /// <summary>The credits: a Text prefab per line type and the parent that scrolls them.</summary>
+    private static GameObject Info()
+    {
+        InfoPanelController i = Panels.Panel<InfoPanelController>("InfoPanel");
+        i.parentForText = (RectTransform)B.Ui("lines", i.transform).transform;
+        i.titleBigPrefab = Line("titleBig");
+        i.titlePrefab = Line("title");
+        i.subTitlePrefab = Line("subTitle");
+        i.textPrefab = Line("text");
+        i.linkPrefab = Line("link");
+        return i.gameObject;
+    }
+
+    private static Text Line(string name) { return B.Prefab(name, true).AddComponent<Text>(); }
 }

@@ -45,6 +45,7 @@ public static class Start
         if (hash >= 0) line = line.Substring(0, hash);
         string[] w = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
         if (w.Length == 0) return;
+        int urls = Application.openedURLs.Count;
         switch (w[0])
         {
             case "wait":
@@ -71,14 +72,19 @@ public static class Start
                 output.WriteLine("unknown command: " + w[0]);
                 break;
         }
+        foreach (string url in Application.openedURLs.Skip(urls)) output.WriteLine("opened " + url);
     }
 
-    /// <summary>Calls a public handler on a component of the named active object, as its Button does.</summary>
+    /// <summary>Calls a public handler on a component of the named active object (or of its parents), as its Button
+    /// does; a Toggle on the object flips first, as a tap on it does.</summary>
     public static string Press(string objectName, string method, string arg)
     {
         GameObject go = GameObject.Find(objectName);
         if (go == null) return "no active object " + objectName + "\n";
-        foreach (Component c in go.GetComponents<Component>())
+        Toggle toggle = go.GetComponent<Toggle>();
+        if (toggle != null) toggle.isOn = !toggle.isOn;
+        for (Transform p = go.transform; p != null; p = p.parent)
+        foreach (Component c in p.GetComponents<Component>())
         {
             MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
                 .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1));
@@ -114,7 +120,8 @@ public static class Start
         StringBuilder b = new StringBuilder();
         b.Append("scene ").Append(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name)
             .Append(", time ").Append(Time.time.ToString("F2", CultureInfo.InvariantCulture))
-            .Append(Time.timeScale == 0 ? " (paused)" : "").Append('\n');
+            .Append(Time.timeScale == 0 ? " (paused)" : "")
+            .Append(UnityEngine.Audio.AudioMixerSnapshot.current != null ? ", snapshot " + UnityEngine.Audio.AudioMixerSnapshot.current.name : "").Append('\n');
         foreach (GameObject root in EngineLoop.AllRoots())
         {
             ShowTree(root.transform, 0, b);
@@ -130,6 +137,9 @@ public static class Start
         {
             if (c is Text text) b.Append(" text=\"").Append(text.text.Replace("\n", "\\n")).Append('"').Append(text.enabled ? "" : " (off)");
             if (c is Image img) b.Append(" image=").Append(img.sprite ? img.sprite.name : "none").Append(img.enabled ? "" : " (off)");
+            if (c is Graphic g && g.color != Color.white) b.Append(" color=").Append(g.color);
+            if (c is Toggle tg) b.Append(tg.isOn ? " toggle=on" : " toggle=off");
+            if (c is AudioSource a && a.clip != null) b.Append(" audio=").Append(a.clip.name).Append(a.isPlaying ? " (playing)" : "");
             if (c is SpriteRenderer sr) b.Append(" sprite=").Append(sr.sprite ? sr.sprite.name : "none").Append(sr.enabled ? "" : " (off)");
         }
         b.Append('\n');
