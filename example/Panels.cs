@@ -55,6 +55,7 @@ public static class Panels
         s.adsRemovingButton = Product("adsRemovingButton", t, out s.adsRemoveButtonImage, out _, out s.adsRemovingSoldText, out s.adsRemovingIndicator);
         s.adsRemovingPriceText = s.adsRemovingButton.transform.Find("price").GetComponent<Text>();
         s.rewardedVideoButton = Product("rewardedVideoButton", t, out _, out s.timerForRewardedVideo, out s.rewardedVideoSoldText, out s.rewardedVideoIndicator);
+        s.timerForRewardedVideo.name = "timer";
         s.tvForRewardedVideo = B.Image("tv", s.rewardedVideoButton.transform);
         s.addBombsSmallPack = B.Text("addBombs", s.smallPackButton.transform);
         s.addBombsBigPack = B.Text("addBombs", s.bigPackButton.transform);

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -22,20 +24,59 @@ public abstract class GameTest : IDisposable
         Wait(1);
     }
 
-    /// <summary>Sets every static field of the game and the stand-ins back, as a new process has them.</summary>
+    /// <summary>The first values of every static field of the game and the stand-ins, taken before the first boot.</summary>
+    private static Dictionary<FieldInfo, object> initial;
+
+    /// <summary>
+    /// Sets every static field of the game and the stand-ins back, as a new process has them. The runtime does
+    /// not run a type initializer twice, so the first values are kept and put back; a readonly field keeps its
+    /// object, which gets back its first contents.
+    /// </summary>
     protected static void NewProcess()
     {
         EngineLoop.Reset();
-        foreach (Assembly a in new[] { typeof(InitGame).Assembly, typeof(EngineLoop).Assembly })
+        if (initial == null)
         {
-            foreach (Type t in a.GetTypes())
+            initial = new Dictionary<FieldInfo, object>();
+            foreach (Assembly a in new[] { typeof(InitGame).Assembly, typeof(EngineLoop).Assembly })
             {
-                if (t.ContainsGenericParameters) continue;
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                foreach (Type t in a.GetTypes())
                 {
-                    if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+                    if (t.ContainsGenericParameters) continue;
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (!f.IsLiteral) initial[f] = Copy(f.GetValue(null));
+                    }
                 }
-                if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
+            }
+        }
+        foreach (KeyValuePair<FieldInfo, object> kv in initial)
+        {
+            object first = Copy(kv.Value);
+            if (!kv.Key.IsInitOnly) kv.Key.SetValue(null, first);
+            else if (first is Array array) Array.Copy(array, (Array)kv.Key.GetValue(null), array.Length);
+            else if (first != null && first != kv.Value) CopyFields(first, kv.Key.GetValue(null));
+        }
+    }
+
+    /// <summary>A copy of a value that later changes to the value do not reach (values, strings and delegates are themselves).</summary>
+    private static object Copy(object v)
+    {
+        if (v == null || v is string || v is Delegate || v.GetType().IsValueType) return v;
+        if (v is Array array) return array.Clone();
+        ConstructorInfo copy = v.GetType().GetConstructors().FirstOrDefault(c => c.GetParameters().Length == 1
+            && c.GetParameters()[0].ParameterType.IsInterface && c.GetParameters()[0].ParameterType.IsInstanceOfType(v));
+        if (copy != null) return copy.Invoke(new[] { v });
+        return typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
+    }
+
+    private static void CopyFields(object from, object to)
+    {
+        for (Type t = to.GetType(); t != null; t = t.BaseType)
+        {
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                f.SetValue(to, f.GetValue(from));
             }
         }
     }
