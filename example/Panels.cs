@@ -43,12 +43,13 @@ public static class Panels
     public static GameObject Shop()
     {
         ShopPanelController s = Panel<ShopPanelController>("ShopPanel", true);
-        Transform t = s.parentForMove;
+        s.panelWithButtons = (RectTransform)B.Ui("buttons", s.parentForMove).transform;
+        s.parentsWithButtns = new[] { s.panelWithButtons.gameObject };
+        Transform t = s.panelWithButtons;
         s.messageBoxPrefab = s.messageBoxSmallPrefab = MessageBox("ShopMessage", "_loc_shopMessage");
         s.messageBox2Prefab = s.messageBox2SmallPrefab = MessageBox("ShopMessage2", "_loc_shopMessage2");
         s.soldLabels = new RectTransform[0];
         s.languagesForSmallMessage = new string[0];
-        s.panelWithButtons = s.parentForMove;
         s.smallPackButton = Product("smallPackButton", t, out s.smallPackButtonImage, out s.smallPackPriceText, out s.smallPackSoldText, out s.smallPackIndicator);
         s.bigPackButton = Product("bigPackButton", t, out s.bigPackButtonImage, out s.bigPackPriceText, out s.bigPackSoldText, out s.bigPackIndicator);
         s.unlimitedBombsButton = Product("unlimitedBombsButton", t, out s.unlimitedBombsButtonImage, out s.unlimitedBombsPriceText, out s.unlimitedBombsSoldText, out s.unlimitedBombsIndicator);
@@ -61,7 +62,7 @@ public static class Panels
         s.addBombsBigPack = B.Text("addBombs", s.bigPackButton.transform);
         s.addBombsRewardedVideo = B.Text("addBombs", s.rewardedVideoButton.transform);
         s.restorePurchasesButton = B.Button("restorePurchasesButton", t).GetComponent<Button>();
-        s.bombCountImage = B.Image("bombCount", t);
+        s.bombCountImage = B.Image("bombCount", s.parentForMove);
         s.bombCountLabel = B.Text("bombCountLabel", s.bombCountImage.transform);
         return s.gameObject;
     }

@@ -144,8 +144,8 @@ public class MainMenuTests : GameTest
         Press("MainMenu", "OpenShop");
         Wait(1);
         Assert.Equal(GameState.SHOP, GameManager.Instance.gameState);
-        Assert.Equal("$0.99", TextOf("ShopPanel(Clone)/back/smallPackButton/price"));
-        Assert.Equal("$0.99", TextOf("ShopPanel(Clone)/back/adsRemovingButton/price"));
+        Assert.Equal("$0.99", TextOf("ShopPanel(Clone)/back/buttons/smallPackButton/price"));
+        Assert.Equal("$0.99", TextOf("ShopPanel(Clone)/back/buttons/adsRemovingButton/price"));
         Assert.Equal("150", TextOf("ShopPanel(Clone)/back/bombCount/bombCountLabel"));
         Press("ShopMessage(Clone)", "CloseMessageBox");
         Press("ShopMessage2(Clone)", "CloseMessageBox");
