@@ -7,5 +7,6 @@ public static class Scenes
     {
         EngineLoop.RegisterScene("_init", BootScene.Build);
         EngineLoop.RegisterScene("_mainMenu", MainMenuScene.Build);
+        EngineLoop.BuilderFallback = LevelScene.Builder;
     }
 }
