@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Reflection;
-using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
 
@@ -36,19 +35,9 @@ public abstract class GameTest : IDisposable
                 {
                     if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
                 }
-                if (t.TypeInitializer != null) RunInitializer(t.TypeInitializer);
+                if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
             }
         }
-    }
-
-    /// <summary>Runs a static constructor's body again (ConstructorInfo.Invoke runs it only once per process).</summary>
-    private static void RunInitializer(ConstructorInfo cctor)
-    {
-        DynamicMethod m = new DynamicMethod("rerun", null, Type.EmptyTypes, cctor.DeclaringType.Module, true);
-        ILGenerator il = m.GetILGenerator();
-        il.Emit(OpCodes.Call, cctor);
-        il.Emit(OpCodes.Ret);
-        m.Invoke(null, null);
     }
 
     /// <summary>Quits and starts the program again on the same saves.</summary>
