@@ -36,7 +36,9 @@ public static class LevelParts
         lc.pauseMenuPrefabAll = PauseMenuPrefab();
         lc.winPanelPrefab = WinPanelPrefab();
         lc.panelRatingPrefab = RatingPanelPrefab();
-        lc.panelThanksForRatingPrefab = MessagePrefab("ThanksForRating", "_loc_thanksForRating");
+        lc.panelThanksForRatingPrefab = Panels.MessageBox("ThanksForRating", "_loc_thanksForRating");
+        lc.panelFreeBombsGivenPrefab = Panels.FreeBombsBox();
+        lc.shopPanelPrefabAlls = Panels.Shop();
         lc.lastTouchPrefab = B.Prefab("lastTouch");
         B.Renderer("lastTouchMark", lc.lastTouchPrefab.transform);
         lc.lastTouchPrefab.AddComponent<LastTouchController>();
@@ -125,7 +127,7 @@ public static class LevelParts
         GameObject go = B.Go(name);
         go.transform.position = position;
         go.AddComponent<Rigidbody2D>().isKinematic = true;
-        DestroyingBrickController b = MovieClip<DestroyingBrickController>(go, "brick1");
+        DestroyingBrickController b = MovieClip<DestroyingBrickController>(go, "brick");
         b.storedIsKinematicOption = true;
         b._hardCollider = go.AddComponent<BoxCollider2D>();
         b._trigger = go.AddComponent<BoxCollider2D>();
@@ -157,10 +159,11 @@ public static class LevelParts
 
     public static GameObject LevelUIPrefab()
     {
-        GameObject p = Panel<LevelUIController>("LevelUI", out LevelUIController ui);
+        LevelUIController ui = Panels.Panel<LevelUIController>("LevelUI");
+        GameObject p = ui.gameObject;
         ui.fader = B.Image("fader", p.transform).gameObject.AddComponent<SoftMaskScript>();
         ui.fader.gameObject.SetActive(false);
-        ui.noMoreBombsText = Localized("noMoreBombsText", p.transform, "_loc_noMoreBombs");
+        ui.noMoreBombsText = Panels.Loc("noMoreBombsText", p.transform, "_loc_noMoreBombs");
         ui.pauseButton = B.Button("pauseButton", p.transform).GetComponent<Image>();
         ui.touchAreaOfPauseButton = (RectTransform)B.Ui("pauseTouchArea", ui.pauseButton.transform).transform;
         ui.timerOfStartBossLevel = B.Text("timerOfStartBossLevel", p.transform);
@@ -176,8 +179,9 @@ public static class LevelParts
 
     public static GameObject PauseMenuPrefab()
     {
-        GameObject p = Panel<PauseMenuController>("PauseMenu", out PauseMenuController pm);
-        Transform panel = Slide(pm, "pausePanel", true);
+        PauseMenuController pm = Panels.Panel<PauseMenuController>("PauseMenu", true);
+        pm.shouldBeDestroyedWhenDropUp = true;
+        Transform panel = pm.parentForMove;
         pm.soundButton = Switch("soundButton", panel);
         pm.musicButton = Switch("musicButton", panel);
         pm.shopButtonImage = B.Button("pauseShopButton", panel).GetComponent<Image>();
@@ -194,13 +198,13 @@ public static class LevelParts
         pm.shopButtonRect = pm.shopButtonImage.rectTransform;
         pm.resetButtonRest = (RectTransform)B.Button("resetButton", panel).transform;
         pm.backLevelSelectorButtonRect = (RectTransform)B.Button("levelsButton", panel).transform;
-        return p;
+        return pm.gameObject;
     }
 
     public static GameObject WinPanelPrefab()
     {
-        GameObject p = Panel<WinPanelController>("WinPanel", out WinPanelController w);
-        Transform panel = Slide(w, "winPanel", false);
+        WinPanelController w = Panels.Panel<WinPanelController>("WinPanel", true);
+        Transform panel = w.parentForMove;
         w.scull1 = Skull("scull1", panel);
         w.scull2 = Skull("scull2", panel);
         w.scull3 = Skull("scull3", panel);
@@ -222,54 +226,25 @@ public static class LevelParts
         w.eliminatorBombs = B.Text("eliminatorBombs", panel);
         w.eliminatorBombsIMG = B.Image("eliminatorBombsIMG", panel);
         w.nextLevelButton = B.Button("nextLevelButton", panel);
-        w.audioSourceForSounds = B.Audio(p);
+        w.audioSourceForSounds = B.Audio(w.gameObject);
         w.common_scull1_clip = w.boss_scull1_clip = B.Clip("scull1");
         w.common_scull2_clip = w.boss_scull2_clip = B.Clip("scull2");
         w.common_scull3_clip = w.boss_scull3_clip = B.Clip("scull3");
         w.common_medal_clip = w.boss_medal_clip = B.Clip("medal");
-        return p;
+        return w.gameObject;
     }
 
     public static GameObject RatingPanelPrefab()
     {
-        GameObject p = Panel<RatingPanelController>("RatingPanel", out RatingPanelController r);
-        Transform stars = B.Ui("stars", p.transform).transform;
+        RatingPanelController r = Panels.Panel<RatingPanelController>("RatingPanel");
+        Transform stars = B.Ui("stars", r.transform).transform;
         r.starsArray = new GameObject[5];
         for (int i = 0; i < 5; i++) r.starsArray[i] = B.Image("star" + (i + 1), stars).gameObject;
-        r.reteMeButtonImage = B.Button("rateMeButton", p.transform).GetComponent<Image>();
+        r.reteMeButtonImage = B.Button("rateMeButton", r.transform).GetComponent<Image>();
         r.rateMeButton = r.reteMeButtonImage.GetComponent<Button>();
-        r.rateMeText = Localized("rateMeText", r.rateMeButton.transform, "_loc_rateMe");
+        r.rateMeText = Panels.Loc("rateMeText", r.rateMeButton.transform, "_loc_rateMe");
         r.objectsToHide = new[] { stars.gameObject, r.rateMeButton.gameObject };
-        return p;
-    }
-
-    /// <summary>A message box panel with a localized text.</summary>
-    public static GameObject MessagePrefab(string name, string text)
-    {
-        GameObject p = Panel<MessageBoxController>(name, out MessageBoxController m);
-        m.messageText = Localized("messageText", p.transform, text);
-        return p;
-    }
-
-    /// <summary>A UI prefab with its Canvas and panel component (no button parents, as in an empty list).</summary>
-    private static GameObject Panel<T>(string name, out T panel) where T : PanelBase
-    {
-        GameObject p = B.Prefab(name, true);
-        p.AddComponent<Canvas>();
-        panel = p.AddComponent<T>();
-        panel.parentsWithButtns = new GameObject[0];
-        return p;
-    }
-
-    /// <summary>The panel's sliding child (first child), holder of its buttons.</summary>
-    private static Transform Slide(PanelBase panel, string name, bool destroyWhenUp)
-    {
-        RectTransform t = (RectTransform)B.Ui(name, panel.transform).transform;
-        panel.parentForMove = panel.backPanel = t;
-        panel.parentsWithButtns = new[] { t.gameObject };
-        panel.shouldDropDown = true;
-        panel.shouldBeDestroyedWhenDropUp = destroyWhenUp;
-        return t;
+        return r.gameObject;
     }
 
     private static Image Switch(string name, Transform parent)
@@ -284,12 +259,5 @@ public static class LevelParts
         Image i = B.Image(name, parent);
         i.gameObject.AddComponent<ReattachSpriteForObject>().im = i;
         return i.rectTransform;
-    }
-
-    private static Text Localized(string name, Transform parent, string key)
-    {
-        Text t = B.Text(name, parent, key);
-        t.gameObject.AddComponent<UITextLocalizator>();
-        return t;
     }
 }
