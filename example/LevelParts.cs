@@ -37,7 +37,7 @@ public static class LevelParts
         lc.winPanelPrefab = WinPanelPrefab();
         lc.panelRatingPrefab = RatingPanelPrefab();
         lc.panelThanksForRatingPrefab = Panels.MessageBox("ThanksForRating", "_loc_thanksForRating");
-        lc.panelFreeBombsGivenPrefab = Panels.FreeBombsBox();
+        lc.panelFreeBombsGivenPrefab = Panels.MessageBox("FreeBombsBox", "_loc_freeBombsForRating");
         lc.shopPanelPrefabAlls = Panels.Shop();
         lc.lastTouchPrefab = B.Prefab("lastTouch");
         B.Renderer("lastTouchMark", lc.lastTouchPrefab.transform);

@@ -1,6 +1,7 @@
 // Stand-in for Google Mobile Ads (GoogleMobileAds.Api), the ads plug-in: ads load at once; Show raises, at the
 // next frame, the events of a watched ad (opening, or started for the rewarded video; rewarded; closed) and
-// leaves the ad unloaded until it is loaded again. Nothing is shown.
+// leaves the ad unloaded until it is loaded again; an interstitial stays open for a second of frames before it
+// closes. Nothing is shown.
 using System;
 using UnityEngine;
 
@@ -36,8 +37,13 @@ namespace GoogleMobileAds.Api
             EngineLoop.NextFrame(() =>
             {
                 OnAdOpening?.Invoke(this, EventArgs.Empty);
-                OnAdClosed?.Invoke(this, EventArgs.Empty);
+                CloseAfter(60);
             });
+        }
+
+        private void CloseAfter(int frames)
+        {
+            EngineLoop.NextFrame(() => { if (frames > 1) CloseAfter(frames - 1); else OnAdClosed?.Invoke(this, EventArgs.Empty); });
         }
 
         public void Destroy() { loaded = false; }
