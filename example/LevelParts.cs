@@ -125,7 +125,7 @@ public static class LevelParts
         GameObject go = B.Go(name);
         go.transform.position = position;
         go.AddComponent<Rigidbody2D>().isKinematic = true;
-        DestroyingBrickController b = MovieClip<DestroyingBrickController>(go, "brick1");
+        DestroyingBrickController b = MovieClip<DestroyingBrickController>(go, "brick");
         b.storedIsKinematicOption = true;
         b._hardCollider = go.AddComponent<BoxCollider2D>();
         b._trigger = go.AddComponent<BoxCollider2D>();

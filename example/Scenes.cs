@@ -11,6 +11,6 @@ public static class Scenes
         EngineLoop.RegisterScene("_levelSelector", SelectorScenes.BuildLevelSelector);
         EngineLoop.RegisterScene("_levelsEliminatorSelector", SelectorScenes.BuildEliminatorSelector);
         EngineLoop.RegisterScene("_videoBoss", SelectorScenes.BuildVideoBoss);
-        EngineLoop.BuilderFallback = LevelScene.Builder;
+        EngineLoop.BuilderFallback = n => LevelScene.Builder(n) ?? BossLevelScene.Builder(n) ?? EliminatorLevelScene.Builder(n);
     }
 }
