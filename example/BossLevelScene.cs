@@ -20,6 +20,7 @@ public static class BossLevelScene
 
         GameObject root = B.Go("bosses");
         BossLevelController bl = root.AddComponent<BossLevelController>();
+        bl.bossArmor = 25;
         bl.bossAS = B.Audio(root);
         bl.bossAppearingAS = B.Audio(root, "bossAppearing");
         bl.bossCloudPrefab = B.Prefab("bossCloud");
@@ -44,7 +45,7 @@ public static class BossLevelScene
         b.deathSounds = new[] { B.Clip("bossDeath") };
         b.hitClips = new[] { B.Clip("bossHit") };
         b.bossAS = B.Audio(go);
-        b.bloodPrefabs = new[] { LevelParts.MovieClip<BloodController>(B.Prefab("bossBlood"), "blood").gameObject };
+        b.bloodPrefabs = new[] { LevelParts.MovieClip<BloodController>(B.Prefab("blood"), "blood").gameObject };
         GameObject piece = LevelParts.Piece("bossPiece");
         b.pieces = b.piecesForExplosion = new[] { piece, piece, piece };
     }
