@@ -159,4 +159,16 @@ public class BossAndEliminatorTests : GameTest
         Assert.Equal("_levelsEliminatorSelector", Scene());
         Assert.Empty(EngineLoop.Errors);
     }
+
+    [Fact]
+    public void EliminatorWinWithTheFewestBombsShowsOneSkull()
+    {
+        StartEliminatorLevel(1);
+        LevelController.levelController.bombs1Sculls = 4;
+        Do("tap 0 1");
+        Wait(16);
+        Assert.Equal((int)LevelState.PASSED_1, PlayerPrefs.GetInt("e1"));
+        Assert.NotNull(GameObject.Find("scull1"));
+        Assert.Null(GameObject.Find("scull2"));
+    }
 }

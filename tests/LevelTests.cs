@@ -1,3 +1,5 @@
+using System;
+using System.Reflection;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -228,6 +230,11 @@ public class LevelTests : GameTest
         Assert.Equal(1, LevelController.levelController.GetShotedBombs());
         Assert.True(Find("emptyCannon").GetComponent<AudioSource>().isPlaying);
         Assert.Equal(150, Pref("TOTAL_BOMBS_SPENT_KEY"));
+
+        AnimationMovieClipController baza = Find("cannonBaza").GetComponentInChildren<AnimationMovieClipController>();
+        Do("tap -4 5");
+        Array played = (Array)typeof(AnimationMovieClipController).GetField("animationFrameArray", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(baza);
+        Assert.Equal(baza.GetFrameCountOfAnimation("deformatNoBombs"), played.Length);
 
         Press("LevelUI(Clone)", "ShopButtonHandler");
         Assert.NotNull(Find("ShopPanel(Clone)"));
