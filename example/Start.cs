@@ -45,7 +45,7 @@ public static class Start
         if (hash >= 0) line = line.Substring(0, hash);
         string[] w = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
         if (w.Length == 0) return;
-        int urls = Application.openedURLs.Count;
+        int urls = Application.openedURLs.Count, calls = AndroidJavaObject.Calls.Count;
         switch (w[0])
         {
             case "wait":
@@ -73,6 +73,7 @@ public static class Start
                 break;
         }
         foreach (string url in Application.openedURLs.Skip(urls)) output.WriteLine("opened " + url);
+        foreach (var c in AndroidJavaObject.Calls.Skip(calls)) output.WriteLine("android " + c.member + "(" + string.Join(", ", c.args).Replace("\n", "\\n") + ")");
     }
 
     /// <summary>Calls a public handler on a component of the named active object (or of its parents), as its Button
