@@ -82,26 +82,30 @@ public static class Start
     {
         GameObject go = GameObject.Find(objectName);
         if (go == null) return "no active object " + objectName + "\n";
+        Button own = go.GetComponent<Button>();
+        if (own != null && !own.enabled) return "button " + objectName + " is disabled\n";
         Toggle toggle = go.GetComponent<Toggle>();
         if (toggle != null) toggle.isOn = !toggle.isOn;
         for (Transform p = go.transform; p != null; p = p.parent)
-        foreach (Component c in p.GetComponents<Component>())
         {
-            MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-                .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1));
-            if (m == null) continue;
-            object[] args = null;
-            if (arg != null)
+            foreach (Component c in p.GetComponents<Component>())
             {
-                Type t = m.GetParameters()[0].ParameterType;
-                args = new[] { t.IsEnum ? Enum.Parse(t, arg) : t == typeof(object) ? arg : t == typeof(GameObject) ? GameObject.Find(arg) : Convert.ChangeType(arg, t, CultureInfo.InvariantCulture) };
-                // An object argument is the pressed button itself: a disabled Button calls nothing.
-                Button button = args[0] is GameObject pressed ? pressed.GetComponent<Button>() : null;
-                if (button != null && !button.enabled) return "button " + arg + " is disabled\n";
+                MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+                    .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1));
+                if (m == null) continue;
+                object[] args = null;
+                if (arg != null)
+                {
+                    Type t = m.GetParameters()[0].ParameterType;
+                    args = new[] { t.IsEnum ? Enum.Parse(t, arg) : t == typeof(object) ? arg : t == typeof(GameObject) ? GameObject.Find(arg) : Convert.ChangeType(arg, t, CultureInfo.InvariantCulture) };
+                    // An object argument is the pressed button itself: a disabled Button calls nothing.
+                    Button button = args[0] is GameObject pressed ? pressed.GetComponent<Button>() : null;
+                    if (button != null && !button.enabled) return "button " + arg + " is disabled\n";
+                }
+                try { m.Invoke(c, args); }
+                catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+                return "";
             }
-            try { m.Invoke(c, args); }
-            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
-            return "";
         }
         return "no handler " + method + " on " + objectName + "\n";
     }
