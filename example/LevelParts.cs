@@ -182,8 +182,8 @@ public static class LevelParts
         PauseMenuController pm = Panels.Panel<PauseMenuController>("PauseMenu", true);
         pm.shouldBeDestroyedWhenDropUp = true;
         Transform panel = pm.parentForMove;
-        pm.soundButton = Switch("soundButton", panel);
-        pm.musicButton = Switch("musicButton", panel);
+        pm.soundButton = Panels.Switch("soundButton", panel);
+        pm.musicButton = Panels.Switch("musicButton", panel);
         pm.shopButtonImage = B.Button("pauseShopButton", panel).GetComponent<Image>();
         pm.shopButton = pm.shopButtonImage.GetComponent<Button>();
         pm.plusButton = B.Button("plusButton", panel);
@@ -245,13 +245,6 @@ public static class LevelParts
         r.rateMeText = Panels.Loc("rateMeText", r.rateMeButton.transform, "_loc_rateMe");
         r.objectsToHide = new[] { stars.gameObject, r.rateMeButton.gameObject };
         return r.gameObject;
-    }
-
-    private static Image Switch(string name, Transform parent)
-    {
-        GameObject b = B.Button(name, parent);
-        B.Image("off", b.transform);
-        return b.GetComponent<Image>();
     }
 
     private static RectTransform Skull(string name, Transform parent)

@@ -31,22 +31,15 @@ public static class MainMenuScene
         OptionsPanelController o = Panels.Panel<OptionsPanelController>("OptionsPanel", true);
         o.shouldBeDestroyedWhenDropUp = true;
         Transform t = o.parentForMove;
-        o.musicButton = Switch("musicButton", t);
-        o.soundButton = Switch("soundButton", t);
-        o.icloudButton = Switch("icloudButton", t);
+        o.musicButton = Panels.Switch("musicButton", t);
+        o.soundButton = Panels.Switch("soundButton", t);
+        o.icloudButton = Panels.Switch("icloudButton", t);
         o.redBloodToggle = B.Ui("redBloodToggle", t).AddComponent<Toggle>();
         o.redBloodLabel = Panels.Loc("redBloodLabel", o.redBloodToggle.transform, "_loc_redBlood");
         return o.gameObject;
     }
 
     /// <summary>A settings button whose "off" child shows when its setting is off.</summary>
-    private static Image Switch(string name, Transform parent)
-    {
-        GameObject b = B.Button(name, parent);
-        B.Image("off", b.transform);
-        return b.GetComponent<Image>();
-    }
-
     /// <summary>The credits: a Text prefab per line type and the parent that scrolls them.</summary>
     private static GameObject Info()
     {

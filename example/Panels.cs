@@ -76,4 +76,12 @@ public static class Panels
         indicator = B.Image("indicator", b.transform).gameObject;
         return b.GetComponent<Button>();
     }
+
+    /// <summary>A settings button: its Image, with an "off" child that shows when the setting is off.</summary>
+    public static Image Switch(string name, Transform parent)
+    {
+        GameObject b = B.Button(name, parent);
+        B.Image("off", b.transform);
+        return b.GetComponent<Image>();
+    }
 }
