@@ -45,7 +45,7 @@ public static class Start
         if (hash >= 0) line = line.Substring(0, hash);
         string[] w = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
         if (w.Length == 0) return;
-        int urls = Application.openedURLs.Count;
+        int urls = Application.openedURLs.Count, calls = AndroidJavaObject.Calls.Count;
         switch (w[0])
         {
             case "wait":
@@ -73,6 +73,7 @@ public static class Start
                 break;
         }
         foreach (string url in Application.openedURLs.Skip(urls)) output.WriteLine("opened " + url);
+        foreach (var c in AndroidJavaObject.Calls.Skip(calls)) output.WriteLine("android " + c.member + "(" + string.Join(", ", c.args).Replace("\n", "\\n") + ")");
     }
 
     /// <summary>Calls a public handler on a component of the named active object (or of its parents), as its Button
@@ -81,26 +82,30 @@ public static class Start
     {
         GameObject go = GameObject.Find(objectName);
         if (go == null) return "no active object " + objectName + "\n";
+        Button own = go.GetComponent<Button>();
+        if (own != null && !own.enabled) return "button " + objectName + " is disabled\n";
         Toggle toggle = go.GetComponent<Toggle>();
         if (toggle != null) toggle.isOn = !toggle.isOn;
         for (Transform p = go.transform; p != null; p = p.parent)
-        foreach (Component c in p.GetComponents<Component>())
         {
-            MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-                .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1));
-            if (m == null) continue;
-            object[] args = null;
-            if (arg != null)
+            foreach (Component c in p.GetComponents<Component>())
             {
-                Type t = m.GetParameters()[0].ParameterType;
-                args = new[] { t.IsEnum ? Enum.Parse(t, arg) : t == typeof(object) ? arg : t == typeof(GameObject) ? GameObject.Find(arg) : Convert.ChangeType(arg, t, CultureInfo.InvariantCulture) };
-                // An object argument is the pressed button itself: a disabled Button calls nothing.
-                Button button = args[0] is GameObject pressed ? pressed.GetComponent<Button>() : null;
-                if (button != null && !button.enabled) return "button " + arg + " is disabled\n";
+                MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+                    .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1));
+                if (m == null) continue;
+                object[] args = null;
+                if (arg != null)
+                {
+                    Type t = m.GetParameters()[0].ParameterType;
+                    args = new[] { t.IsEnum ? Enum.Parse(t, arg) : t == typeof(object) ? arg : t == typeof(GameObject) ? GameObject.Find(arg) : Convert.ChangeType(arg, t, CultureInfo.InvariantCulture) };
+                    // An object argument is the pressed button itself: a disabled Button calls nothing.
+                    Button button = args[0] is GameObject pressed ? pressed.GetComponent<Button>() : null;
+                    if (button != null && !button.enabled) return "button " + arg + " is disabled\n";
+                }
+                try { m.Invoke(c, args); }
+                catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+                return "";
             }
-            try { m.Invoke(c, args); }
-            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
-            return "";
         }
         return "no handler " + method + " on " + objectName + "\n";
     }
