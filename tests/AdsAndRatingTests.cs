@@ -6,10 +6,6 @@ using Xunit;
 
 public class AdsAndRatingTests : GameTest
 {
-    private static GameObject Find(string name) { return GameObject.Find(name); }
-
-    private static int Pref(string key) { return PlayerPrefs.GetInt(key); }
-
     private static bool AdShowing() { return GameManager.Instance.gameState == GameState.AD_SHOWING && Time.timeScale == 0; }
 
     /// <summary>Starts level room-level as its selector button does; true when an ad stopped the time on the way.</summary>

@@ -1,13 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
 public class BossAndEliminatorTests : GameTest
 {
-    private static string Scene() { return SceneManager.GetActiveScene().name; }
-
     /// <summary>Room 1's levels 1-19 passed, then level 20 pressed in its level selector.</summary>
     private static void StartBossLevel()
     {

@@ -77,6 +77,12 @@ public abstract class GameTest : IDisposable
 
     protected static string Screen() { return Start.Show(); }
 
+    protected static string Scene() { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; }
+
+    protected static GameObject Find(string name) { return GameObject.Find(name); }
+
+    protected static int Pref(string key) { return PlayerPrefs.GetInt(key); }
+
     public void Dispose()
     {
         EngineLoop.Reset();

@@ -2,19 +2,12 @@ using System;
 using System.Reflection;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
 public class LevelTests : GameTest
 {
     private const string Monster1 = "tap 1 -1.3", Brick = "tap -7 -3.5", Miss = "tap 8 4";
-
-    private static string Scene() { return SceneManager.GetActiveScene().name; }
-
-    private static GameObject Find(string name) { return GameObject.Find(name); }
-
-    private static int Pref(string key) { return PlayerPrefs.GetInt(key); }
 
     /// <summary>Opens level 1-n as its selector button and Next do (GameManager._StartCurrentLevel).</summary>
     private static void Open(int level)

@@ -9,8 +9,6 @@ using Xunit;
 
 public class MainMenuTests : GameTest
 {
-    private static GameObject Find(string name) { return GameObject.Find(name); }
-
     private static string TextOf(string path) { return Find(path).GetComponent<Text>().text; }
 
     private static void OpenOptions()

@@ -1,12 +1,9 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
 public class SelectorTests : GameTest
 {
-    private static string Scene() { return SceneManager.GetActiveScene().name; }
-
     private static Transform Find(string parent, string child) { return GameObject.Find(parent).transform.Find(child); }
 
     private static void SetLevels(string prefix, int state)
