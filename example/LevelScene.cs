@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// The cannon levels "&lt;room&gt;-&lt;level&gt;" (levels 1 to 19): the cannon, a monster in the open, a
 /// monster resting on a destroying brick, the backs and sky. Level 1 of a room is a tutorial level
-/// with a hand over the first monster; level 5 is a rate-me level; level 7 carries the decor (DecorParts).
+/// with a hand over the first monster; level 5 is a rate-me level; level 8 carries the other
+/// ways to die (KillParts), level 7 the decor (DecorParts).
 /// </summary>
 public static class LevelScene
 {
@@ -30,6 +31,7 @@ public static class LevelScene
         // Held up by the brick: it falls with it when the brick breaks, and dies out of the level.
         LevelParts.Monster("monster2", new Vector3(-7f, -2.5f, 0f), brick.transform).yForDie = -10f;
         if (lc.tutorialLevel) Hand(new Vector3(1f, -1.3f, 0f));
+        if (level == 8) KillParts.Add();
         if (level == 7) DecorParts.Add(lc);
     }
 
