@@ -124,9 +124,6 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
         private static Touch[] _touches = new Touch[0];
-        private static readonly bool[] buttonDown = new bool[3];
-        private static readonly bool[] buttonUp = new bool[3];
-        private static readonly bool[] buttonHeld = new bool[3];
 
         public static Vector3 mousePosition;
 
@@ -140,11 +137,12 @@ namespace UnityEngine
 
         public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
 
-        public static bool GetMouseButtonDown(int button) { return buttonDown[button]; }
+        // The device is a phone: it has touches and no mouse buttons.
+        public static bool GetMouseButtonDown(int button) { return false; }
 
-        public static bool GetMouseButtonUp(int button) { return buttonUp[button]; }
+        public static bool GetMouseButtonUp(int button) { return false; }
 
-        public static bool GetMouseButton(int button) { return buttonHeld[button]; }
+        public static bool GetMouseButton(int button) { return false; }
 
         /// <summary>The host's input for the coming frame: the key goes down, and up on the next frame.</summary>
         public static void PressKey(KeyCode key) { keysDown.Add(key); }
@@ -161,8 +159,6 @@ namespace UnityEngine
             keysUp.UnionWith(keysDown);
             keysDown.Clear();
             _touches = new Touch[0];
-            Array.Clear(buttonDown, 0, 3);
-            Array.Clear(buttonUp, 0, 3);
         }
     }
 }
