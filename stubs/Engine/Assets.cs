@@ -28,7 +28,7 @@ namespace UnityEngine
         public byte[] bytes { get { return _bytes; } }
     }
 
-    public enum TextureFormat { ARGB32 = 5, RGBA32 = 4, RGBA4444 = 13 }
+    public enum TextureFormat { ARGB32 = 5, RGBA4444 = 13 }
 
     public enum FilterMode { Point, Bilinear, Trilinear }
 

@@ -42,8 +42,6 @@ namespace UnityEngine
         private bool _enabled = true;
 
         public bool enabled { get { return _enabled; } set { _enabled = value; } }
-
-        public bool isActiveAndEnabled { get { return _enabled && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -60,8 +58,6 @@ namespace UnityEngine
             public float repeat;
         }
 
-        public static void print(object message) { Debug.Log(message); }
-
         public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, -1f); }
 
         public void InvokeRepeating(string methodName, float time, float repeatRate)
@@ -74,8 +70,6 @@ namespace UnityEngine
         public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.method == methodName); }
 
         public bool IsInvoking(string methodName) { return invokes.Exists(i => i.method == methodName); }
-
-        public bool IsInvoking() { return invokes.Count > 0; }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return StartCoroutine(routine, null); }
 

@@ -69,12 +69,6 @@ namespace UnityEngine
             return (T)Cloner.Clone(original, parent, position, rotation);
         }
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            T[] all = FindObjectsOfType<T>();
-            return all.Length > 0 ? all[0] : null;
-        }
-
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             List<T> result = new List<T>();

@@ -57,8 +57,6 @@ namespace UnityEngine
 
         public void Sleep() { sleeping = true; }
 
-        public void WakeUp() { sleeping = false; }
-
         public bool IsSleeping() { return sleeping; }
 
         internal void Integrate(float dt)
@@ -97,8 +95,6 @@ namespace UnityEngine
         internal virtual bool IsCircle { get { return false; } }
 
         public Bounds bounds { get { return new Bounds(Center, (Vector3)(HalfExtents * 2f)); } }
-
-        public bool OverlapPoint(Vector2 point) { return Physics2D.Distance(this, point) <= 0f; }
     }
 
     public class CircleCollider2D : Collider2D
@@ -180,7 +176,6 @@ namespace UnityEngine
     {
         public Rigidbody2D connectedBody;
         public bool enableCollision;
-        public float breakForce = float.PositiveInfinity;
     }
 
     public class AnchoredJoint2D : Joint2D
@@ -193,7 +188,6 @@ namespace UnityEngine
     public class HingeJoint2D : AnchoredJoint2D
     {
         public JointMotor2D motor;
-        public bool useMotor;
         public bool useLimits;
     }
 

@@ -19,15 +19,11 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
-        public bool flipY;
     }
 
     public class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-        public bool orthographic = true;
-        public Color backgroundColor = Color.black;
 
         /// <summary>The enabled camera tagged MainCamera.</summary>
         public static Camera main
@@ -131,8 +127,6 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
-        public bool playOnAwake;
 
         /// <summary>True from Play until Stop, or until the clip's length has passed (unless it loops).</summary>
         public bool isPlaying
@@ -145,8 +139,6 @@ namespace UnityEngine
         }
 
         public void Play() { playedAt = clip != null ? Time.unscaledTime : -1f; }
-
-        public void PlayOneShot(AudioClip oneShot) { }
 
         public void Stop() { playedAt = -1f; }
 

@@ -55,7 +55,6 @@ namespace UnityEngine
         public static string persistentDataPath = Path.Combine(AppContext.BaseDirectory, "persistent");
         public static string streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         public static int targetFrameRate = -1;
-        public static bool isEditor { get { return false; } }
 
         /// <summary>The pages that OpenURL was asked to open, in order.</summary>
         public static readonly List<string> openedURLs = new List<string>();
@@ -130,8 +129,6 @@ namespace UnityEngine
         public static Touch[] touches { get { return (Touch[])_touches.Clone(); } }
 
         public static int touchCount { get { return _touches.Length; } }
-
-        public static Touch GetTouch(int index) { return _touches[index]; }
 
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 

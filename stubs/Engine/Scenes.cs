@@ -16,8 +16,6 @@ namespace UnityEngine
             get { return _done || (scene != null && !EngineLoop.IsLoadPending(scene)); }
             internal set { _done = value; }
         }
-
-        public float progress { get { return isDone ? 1f : 0f; } }
     }
 
     public struct LayerMask
@@ -38,15 +36,6 @@ namespace UnityEngine
             if (names.Count >= 32) return -1;
             names.Add(layerName);
             return names.Count - 1;
-        }
-
-        public static string LayerToName(int layer) { return layer >= 0 && layer < names.Count ? names[layer] : ""; }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string n in layerNames) mask |= 1 << NameToLayer(n);
-            return mask;
         }
     }
 }

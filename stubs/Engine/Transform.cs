@@ -86,15 +86,6 @@ namespace UnityEngine
             return t;
         }
 
-        public int GetSiblingIndex() { return _parent == null ? 0 : _parent.children.IndexOf(this); }
-
-        public void SetAsLastSibling()
-        {
-            if (_parent == null) return;
-            _parent.children.Remove(this);
-            _parent.children.Add(this);
-        }
-
         public Vector3 lossyScale
         {
             get
@@ -155,8 +146,6 @@ namespace UnityEngine
             if (relativeTo == Space.Self) Rotate(x, y, z);
             else rotation = Quaternion.Euler(x, y, z) * rotation;
         }
-
-        public void Translate(Vector3 v) { position += v; }
     }
 
     public class RectTransform : Transform
