@@ -11,9 +11,7 @@ public class AdsAndRatingTests : GameTest
     /// <summary>Starts level room-level as its selector button does; true when an ad stopped the time on the way.</summary>
     private static bool OpenSeesAd(int room, int level)
     {
-        PlayerPrefs.SetInt("currentRoom", room);
-        PlayerPrefs.SetInt("currentLevelKey", level);
-        GameManager.Instance._StartCurrentLevel();
+        StartLevel(room, level);
         return SeesAd();
     }
 
@@ -44,9 +42,7 @@ public class AdsAndRatingTests : GameTest
     [Fact]
     public void AnInterstitialAtALevelStartStopsTimeAndTheLevelGoesOnWhenItCloses()
     {
-        PlayerPrefs.SetInt("currentRoom", 1);
-        PlayerPrefs.SetInt("currentLevelKey", 4);
-        GameManager.Instance._StartCurrentLevel();
+        StartLevel(1, 4);
         for (int i = 0; i < 60 && !AdShowing(); i++) EngineLoop.Frame();
         Assert.Equal("1-4", SceneManager.GetActiveScene().name);
         Assert.True(AdShowing());

@@ -12,9 +12,7 @@ public class DecorTests : GameTest
     public void TheDecorOfLevelSevenRunsAndStopsWhenTheLevelIsPassed()
     {
         List<string> meteors = new List<string>();
-        PlayerPrefs.SetInt("currentRoom", 1);
-        PlayerPrefs.SetInt("currentLevelKey", 7);
-        GameManager.Instance._StartCurrentLevel();
+        StartLevel(1, 7);
         Wait(1);
         Vector3 batAt = GameObject.Find("bat").transform.position;
         for (int i = 0; i < 14; i++)

@@ -83,6 +83,14 @@ public abstract class GameTest : IDisposable
 
     protected static int Pref(string key) { return PlayerPrefs.GetInt(key); }
 
+    /// <summary>Starts level room-level as its selector button and Next do.</summary>
+    protected static void StartLevel(int room, int level)
+    {
+        PlayerPrefs.SetInt("currentRoom", room);
+        PlayerPrefs.SetInt("currentLevelKey", level);
+        GameManager.Instance._StartCurrentLevel();
+    }
+
     public void Dispose()
     {
         EngineLoop.Reset();

@@ -9,9 +9,7 @@ public class KillTests : GameTest
     public void PressSpikesMechanismCrateFireBlastAndFallEachKillTheirMonstersOnceAndTheLastDeathPassesTheLevel()
     {
         List<string> dead = new List<string>();
-        PlayerPrefs.SetInt("currentRoom", 1);
-        PlayerPrefs.SetInt("currentLevelKey", 8);
-        GameManager.Instance._StartCurrentLevel();
+        StartLevel(1, 8);
         Wait(1);
         NotificationCenter.getI.addCallback("MONSTER_DEAD_NOTIFY", s => dead.Add(((GameObject)s).name));
         Wait(2.5f);

@@ -9,12 +9,10 @@ public class LevelTests : GameTest
 {
     private const string Monster1 = "tap 1 -1.3", Brick = "tap -7 -3.5", Miss = "tap 8 4";
 
-    /// <summary>Opens level 1-n as its selector button and Next do (GameManager._StartCurrentLevel).</summary>
+    /// <summary>Opens level 1-n and lets it load.</summary>
     private static void Open(int level)
     {
-        PlayerPrefs.SetInt("currentRoom", 1);
-        PlayerPrefs.SetInt("currentLevelKey", level);
-        GameManager.Instance._StartCurrentLevel();
+        StartLevel(1, level);
         Wait(3);
     }
 
