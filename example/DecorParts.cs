@@ -59,27 +59,15 @@ public static class DecorParts
         LevelParts.MovieClip<RagController>(B.Go("rag1", rags.transform), "rag");
         LevelParts.MovieClip<RagController>(B.Go("rag2", rags.transform), "rag");
 
-        GameObject fire = B.Go("fire1");
-        fire.transform.position = new Vector3(7f, -3f, 0f);
-        LevelParts.MovieClip<FireController>(fire, "fire");
-        B.Go("bottomPoint", fire.transform);
+        LevelParts.Fire(new Vector3(7f, -3f, 0f));
 
         GameObject batut = B.Go("batut");
         batut.transform.position = new Vector3(7f, -4.5f, 0f);
         batut.AddComponent<BoxCollider2D>();
         LevelParts.MovieClip<BatutController>(batut, "batut").batutSound = B.Audio(batut, "batutJump");
 
-        PressController press = B.Go("press").AddComponent<PressController>();
-        press.transform.position = new Vector3(5f, 3f, 0f);
-        press.mountObject = B.Renderer("pressMount", press.transform).gameObject;
-        press.pressObject = B.Renderer("pressHead", press.transform).gameObject;
-        press.pressMovingAudioSource = B.Audio(B.Go("pressMoving", press.transform));
-        press.pressPunchAudioSource = B.Audio(B.Go("pressPunch", press.transform));
-        press.pressDownSound = B.Clip("pressDown");
-        press.pressUpSound = B.Clip("pressUp");
-        press.pressPunchSound = B.Clip("pressPunch");
+        PressController press = LevelParts.Press(new Vector3(5f, 3f, 0f), 1f);
         press.dustArray = new[] { LevelParts.MovieClip<PressDustController>(B.Go("pressDust1", press.transform), "pressDust") };
-        press.distance = 1f;
 
         GameObject saw = B.Go("saw");
         saw.transform.position = new Vector3(7f, 4f, 0f);

@@ -19,27 +19,14 @@ public static class KillParts
         spikes.AddComponent<KillingSpikeController>().objectToMessage = spikes;
         LevelParts.Monster("monsterSpikes", new Vector3(3.5f, 1f, 0f));
 
-        PressController press = B.Go("press").AddComponent<PressController>();
-        press.transform.position = new Vector3(-6.5f, 4f, 0f);
-        press.mountObject = B.Go("pressMount", press.transform);
-        press.pressObject = B.Go("pressHead", press.transform);
+        PressController press = LevelParts.Press(new Vector3(-6.5f, 4f, 0f), 1.5f);
         press.pressObject.transform.localPosition = new Vector3(0f, -1f, 0f);
         press.pressObject.AddComponent<BoxCollider2D>().isTrigger = true;
         press.pressObject.AddComponent<PressKillTrigger>();
-        press.pressMovingAudioSource = B.Audio(press.gameObject);
-        press.pressPunchAudioSource = B.Audio(press.gameObject);
-        press.pressDownSound = B.Clip("pressDown");
-        press.pressUpSound = B.Clip("pressUp");
-        press.pressPunchSound = B.Clip("pressPunch");
         press.dustArray = new PressDustController[0];
-        press.distance = 1.5f;
         LevelParts.Monster("monsterPress", new Vector3(-6.5f, 1f, 0f));
 
-        GameObject fire = B.Go("fire1");
-        fire.transform.position = new Vector3(-7.5f, -0.5f, 0f);
-        LevelParts.MovieClip<FireController>(fire, "fire");
-        B.Go("bottomPoint", fire.transform);
-        LevelParts.Monster("monsterFire", fire.transform.position).canCountLives = true;
+        LevelParts.Monster("monsterFire", LevelParts.Fire(new Vector3(-7.5f, -0.5f, 0f)).transform.position).canCountLives = true;
 
         DestroyingBrickController mechanismBrick = LevelParts.Brick("brickMechanism", new Vector3(6f, 1f, 0f));
         LevelParts.Monster("monsterMechanism", new Vector3(6f, 2f, 0f), mechanismBrick.transform);

@@ -151,6 +151,32 @@ public static class LevelParts
     }
 
     /// <summary>Adds the clip's component to a root and its main child (named as the clip file) with the animation controller.</summary>
+    /// <summary>A press at that point, its head moving by distance, with its sounds.</summary>
+    public static PressController Press(Vector3 at, float distance)
+    {
+        PressController press = B.Go("press").AddComponent<PressController>();
+        press.transform.position = at;
+        press.mountObject = B.Renderer("pressMount", press.transform).gameObject;
+        press.pressObject = B.Renderer("pressHead", press.transform).gameObject;
+        press.pressMovingAudioSource = B.Audio(B.Go("pressMoving", press.transform));
+        press.pressPunchAudioSource = B.Audio(B.Go("pressPunch", press.transform));
+        press.pressDownSound = B.Clip("pressDown");
+        press.pressUpSound = B.Clip("pressUp");
+        press.pressPunchSound = B.Clip("pressPunch");
+        press.distance = distance;
+        return press;
+    }
+
+    /// <summary>A fire at that point, with the bottom point it settles by.</summary>
+    public static FireController Fire(Vector3 at)
+    {
+        GameObject fire = B.Go("fire1");
+        fire.transform.position = at;
+        FireController controller = MovieClip<FireController>(fire, "fire");
+        B.Go("bottomPoint", fire.transform);
+        return controller;
+    }
+
     public static T MovieClip<T>(GameObject root, string clip) where T : MovieClipBase
     {
         B.Go(clip, root.transform).AddComponent<AnimationMovieClipController>();
