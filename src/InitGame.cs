@@ -865,8 +865,10 @@ public class InitGame : MonoBehaviour
             OptionsPanelController.Instance.ValidateBloodButton();
         }
         // The merged dictionary goes back to the cloud, so both sides hold the same combined
-        // state.
+        // state; this device's own claims now stand there, so its local flags are cleared.
         ApplyStringForCloudSaves(true);
+        PlayerPrefs.SetInt("ERROR_404_LOCAL_KEY", 0);
+        PlayerPrefs.SetInt("207_ERROR_WAS_SHOWED_LOCAL_KEY", 0);
 
     }
 

@@ -578,7 +578,7 @@ public class ShopPanelController : PanelBase {
 	
 	public	void	DEBUG_Add10Bombs()
 	{
-		PlayerPrefs.SetInt ("SYSTEM_ORAND_ARRAY_KEY", PlayerPrefs.GetInt ("SYSTEM_ORAND_ARRAY_KEY") + 10);
+		PlayerPrefs.SetInt ("ERR_ERR_99112_SYS_KEY", PlayerPrefs.GetInt ("ERR_ERR_99112_SYS_KEY") + 10);
 		PlayerPrefs.Save();
 		this._UpdateCounter (null);
 	}

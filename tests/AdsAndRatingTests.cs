@@ -127,6 +127,8 @@ public class AdsAndRatingTests : GameTest
         Press("ThanksForRating(Clone)", "CloseMessageBox");
         Assert.False(SeesAd());
         Assert.Equal("1-6", SceneManager.GetActiveScene().name);
+        Wait(1);
+        Assert.Equal(bombs + 50, Pref("SYSTEM_ORAND_ARRAY_KEY"));
         Assert.Empty(EngineLoop.Errors);
     }
 

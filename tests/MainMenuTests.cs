@@ -106,6 +106,9 @@ public class MainMenuTests : GameTest
         Press("MainMenu", "ShareButtonPressed");
         Wait(1);
         Assert.Equal(50, PlayerPrefs.GetInt("ERR_ERR_99112_SYS_KEY"));
+        Assert.Equal(200, PlayerPrefs.GetInt("SYSTEM_ORAND_ARRAY_KEY"));
+        Restart();
+        Assert.Equal(200, PlayerPrefs.GetInt("SYSTEM_ORAND_ARRAY_KEY"));
         Assert.Empty(EngineLoop.Errors);
     }
 
@@ -207,6 +210,8 @@ public class MainMenuTests : GameTest
         OpenOptions();
         DebugPresses(1);
         Assert.True(InitGame.DEBUG);
+        Press("ShopPanel(Clone)", "DEBUG_Add10Bombs");
+        Assert.Equal("160", TextOf("ShopPanel(Clone)/back/bombCount/bombCountLabel"));
         Assert.Equal(Color.red, Find("MainMenu/logoGame").GetComponent<Image>().color);
         Press("MainMenu", "ShareButtonPressed");
         Wait(1);
