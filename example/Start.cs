@@ -9,7 +9,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The engine's part: the device profile, the scene builders, the frame loop and the commands
-/// wait, press, tap, key, show and prefs.
+/// wait, press, tap, swipe, key, show and prefs.
 /// </summary>
 public static class Start
 {
@@ -56,7 +56,10 @@ public static class Start
                 EngineLoop.Frame();
                 break;
             case "tap":
-                Tap(new Vector3(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture), 0));
+                Tap(Point(w, 1));
+                break;
+            case "swipe":
+                Swipe(Point(w, 1), Point(w, 3));
                 break;
             case "key":
                 Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1]));
@@ -110,15 +113,34 @@ public static class Start
         return "no handler " + method + " on " + objectName + "\n";
     }
 
+    /// <summary>The world point in a command's words at index i and i + 1.</summary>
+    private static Vector3 Point(string[] w, int i)
+    {
+        return new Vector3(float.Parse(w[i], CultureInfo.InvariantCulture), float.Parse(w[i + 1], CultureInfo.InvariantCulture), 0);
+    }
+
     /// <summary>A touch at a world point: Began on one frame, Ended on the next.</summary>
     public static void Tap(Vector3 world)
     {
+        Touch(world, TouchPhase.Began);
+        Touch(world, TouchPhase.Ended);
+    }
+
+    /// <summary>A touch that begins at one world point, moves over four frames and ends at the other.</summary>
+    public static void Swipe(Vector3 from, Vector3 to)
+    {
+        Touch(from, TouchPhase.Began);
+        for (int i = 1; i < 5; i++) Touch(from + (to - from) * (i / 5f), TouchPhase.Moved);
+        Touch(to, TouchPhase.Ended);
+    }
+
+    /// <summary>One frame with the touch in that phase at a world point.</summary>
+    private static void Touch(Vector3 world, TouchPhase phase)
+    {
         Camera cam = Camera.main;
         Vector3 screen = cam != null ? cam.WorldToScreenPoint(world) : world;
-        Input.SetTouch(screen, TouchPhase.Began);
+        Input.SetTouch(screen, phase);
         Input.mousePosition = screen;
-        EngineLoop.Frame();
-        Input.SetTouch(screen, TouchPhase.Ended);
         EngineLoop.Frame();
     }
 

@@ -49,6 +49,39 @@ public class SelectorTests : GameTest
     }
 
     [Fact]
+    public void SwipesTurnThePagesUpToTheEndsWithoutTappingAndATapOpensTheRoomInView()
+    {
+        PlayerPrefs.SetInt("room_2", (int)RoomState.OPENED);
+        PlayerPrefs.SetInt("room_3", (int)RoomState.OPENED);
+        PlayerPrefs.SetInt("currentRoom", 3);
+        OpenRoomSelector();
+        for (int i = 0; i < 3; i++)
+        {
+            Do("swipe -2 1 2 1");
+            Wait(1);
+        }
+        Assert.Equal("_roomSelector", Scene());
+        Do("tap 0 1");
+        Wait(2);
+        Assert.Equal("_levelSelector", Scene());
+        Assert.Equal(1, PlayerPrefs.GetInt("currentRoom"));
+
+        Do("key Escape");
+        Wait(2);
+        Do("key Escape");
+        Wait(2);
+        Press("MainMenu", "EliminatorButtonPressed");
+        Wait(2);
+        for (int i = 0; i < 2; i++)
+        {
+            Do("swipe 2 1 -2 1");
+            Wait(1);
+        }
+        Assert.Equal(2, GameObject.Find("pager").GetComponent<ScrollSnapRect>().GetCurrentRoom());
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
     public void TapOnAnOpenRoomOpensItsLevelsWhereAClosedLevelIsRefusedAndBackReturns()
     {
         OpenRoomSelector();
