@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.UI;
 
-/// <summary>Scene 0: InitGame with its camera, audio, snapshots, clips, loading screen and Purchaser.</summary>
+/// <summary>Scene 0: InitGame with its camera, audio, snapshots, clips, loading screen (with its indicator) and Purchaser.</summary>
 public static class BootScene
 {
     public static void Build()
@@ -46,6 +46,7 @@ public static class BootScene
         lsc.background = B.Image("background", loading.transform);
         lsc.label = B.Text("label", loading.transform, "_loc_loading");
         lsc.label.gameObject.AddComponent<UITextLocalizator>();
+        B.Ui("loadingIndicator", loading.transform).AddComponent<loadingIndicatorRotating>();
         init.loadingScreenController = lsc;
 
         root.AddComponent<Purchaser>();

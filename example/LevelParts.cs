@@ -47,7 +47,7 @@ public static class LevelParts
         return lc;
     }
 
-    /// <summary>The night and day backs, the skies, the moon and the sun with their end points.</summary>
+    /// <summary>The night and day backs, the skies, the moon and the sun with their end points, a back loaded from a PNG.</summary>
     public static void Backs()
     {
         B.Renderer("backNight", null).gameObject.tag = "BackNight";
@@ -58,6 +58,11 @@ public static class LevelParts
         B.Renderer("theSun", null).transform.position = new Vector3(-5f, -6f, 0f);
         B.Go("EndPointForTheSun").transform.position = new Vector3(-5f, 3f, 0f);
         B.Go("EndPointForTheMoon").transform.position = new Vector3(5f, -6f, 0f);
+        GameObject levelBack = B.Go("levelBack");
+        levelBack.AddComponent<SpriteRenderer>();
+        SpriteToSpriteRendererPngLoader back = levelBack.AddComponent<SpriteToSpriteRendererPngLoader>();
+        back.nameObject = "levelBack";
+        back.width = back.height = 4;
     }
 
     /// <summary>The cannon (tag Cannon): base and barrel movie clips, the ball point, the aim and its sounds.</summary>

@@ -1,7 +1,10 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>The main menu: MainMenuController with the objects it looks up and the panels it opens.</summary>
+/// <summary>
+/// The main menu: MainMenuController with the objects it looks up and the panels it opens, its back loaded
+/// from a PNG, and the decor: a drifting cloud, a fire, a saw that spins now and then, a window that lights.
+/// </summary>
 public static class MainMenuScene
 {
     public static void Build()
@@ -9,6 +12,11 @@ public static class MainMenuScene
         GameObject canvas = B.Ui("MainMenu");
         canvas.AddComponent<Canvas>();
         MainMenuController mm = canvas.AddComponent<MainMenuController>();
+        GameObject menuBack = B.Ui("mainMenuBack", canvas.transform);
+        menuBack.AddComponent<Image>();
+        ImageLoadFromPng back = menuBack.AddComponent<ImageLoadFromPng>();
+        back.nameObject = "mainMenuBack";
+        back.width = back.height = 4;
         mm.shopButton = B.Button("shopButton", canvas.transform);
         mm.eliminatorButton = B.Button("eliminatorButton", canvas.transform);
         mm.bombsForSharing = B.Text("bombsForSharing", B.Button("shareButton", canvas.transform).transform);
@@ -24,6 +32,20 @@ public static class MainMenuScene
         mm.CloseGamePanelPrefab = Panels.Panel<QuitGameMessage>("QuitMessage").gameObject;
         Panels.Loc("message", mm.CloseGamePanelPrefab.transform, "_loc_quitQuestion");
         mm.messageBoxAboutFreeBombsPrefab = Panels.FreeBombsBox();
+        Decor();
+    }
+
+    private static void Decor()
+    {
+        Transform decor = B.Go("decor").transform;
+        B.Go("cloud", decor).AddComponent<MainMenuCloudController>();
+        LevelParts.MovieClip<MainMenuFireMovieClip>(B.Go("menuFire1", decor), "menuFire");
+        GameObject saw = B.Go("saw", decor);
+        saw.AddComponent<MainMenuSawMovieClip>().sawAS = B.Audio(saw, "sawSpin");
+        MainMenuWindows window = LevelParts.MovieClip<MainMenuWindows>(B.Go("menuWindow1", decor), "menuWindow");
+        window.StartAnimationName = "open";
+        window.CycleAnimationName = "cycle";
+        window.EndAnimationName = "close";
     }
 
     private static GameObject Options()

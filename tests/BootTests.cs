@@ -13,6 +13,7 @@ public class BootTests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt("room_1"));
         Assert.Equal(1, PlayerPrefs.GetInt("c1-1"));
         Assert.Equal(150, PlayerPrefs.GetInt("SYSTEM_ORAND_ARRAY_KEY"));
+        Assert.InRange(Find("InitGame/LoadingScreen/loadingIndicator").GetComponent<loadingIndicatorRotating>().speed, 6.1f, 6.6f);
         Assert.Empty(EngineLoop.Errors);
     }
 }

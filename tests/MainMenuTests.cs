@@ -185,6 +185,10 @@ public class MainMenuTests : GameTest
     {
         Assert.Equal("mainMenuMusic", InitGame.Instance.musicAS.clip.name);
         Assert.True(InitGame.Instance.musicAS.isPlaying);
+        Assert.True(Find("decor/menuFire1").GetComponent<MainMenuFireMovieClip>().GetAnimationOfMovieClip().isPlaying);
+        float cloudX = Find("decor/cloud").transform.position.x;
+        Wait(1);
+        Assert.True(Find("decor/cloud").transform.position.x > cloudX);
         Assert.Equal("allEnable", AudioMixerSnapshot.current.name);
         OpenOptions();
         Press("OptionsPanel(Clone)", "MusicSwitch");
@@ -195,6 +199,7 @@ public class MainMenuTests : GameTest
         Press("OptionsPanel(Clone)", "MusicSwitch");
         Assert.True(InitGame.Instance.musicAS.isPlaying);
         Assert.Equal("UIOnGameOffMusicOn", AudioMixerSnapshot.current.name);
+        Assert.Empty(EngineLoop.Errors);
     }
 
     private static void DebugPresses(int count)

@@ -90,6 +90,7 @@ public class SelectorTests : GameTest
 
         Assert.Equal("_levelSelector", Scene());
         Assert.Equal(GameState.LEVEL_SELECTOR, GameManager.Instance.gameState);
+        Assert.Equal("selectorBack1", Find("LevelSelector", "background").GetComponent<SpriteRenderer>().sprite.name);
         Assert.Equal("1-1", Find("1", "levelNum").GetComponent<Text>().text);
         Assert.False(Find("1", "lockSign").gameObject.activeSelf);
         Assert.True(Find("2", "lockSign").gameObject.activeSelf);
@@ -127,6 +128,7 @@ public class SelectorTests : GameTest
 
         Assert.Equal("_levelSelector", Scene());
         Assert.Equal(2, PlayerPrefs.GetInt("currentRoom"));
+        Assert.Equal("selectorBack2", Find("LevelSelector", "background").GetComponent<SpriteRenderer>().sprite.name);
         Assert.Equal((int)LevelState.OPENED, PlayerPrefs.GetInt("c2-1"));
         for (int i = 2; i <= 5; i++)
         {

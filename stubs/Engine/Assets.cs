@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: assets (TextAsset, Sprite, Texture2D, Font, Material, AudioClip) and
-// Resources, which reads the text files of the Resources folder beside the program.
+// Resources, which reads the text files and PNG sprites of the Resources folder beside the program.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -96,6 +96,12 @@ namespace UnityEngine
             if (type == typeof(TextAsset) || type == typeof(Object))
             {
                 return new TextAsset(Path.GetFileNameWithoutExtension(file), File.ReadAllBytes(file));
+            }
+            if (type == typeof(Sprite) && Path.GetExtension(file) == ".png")
+            {
+                Texture2D texture = new Texture2D(0, 0) { name = Path.GetFileNameWithoutExtension(file) };
+                texture.LoadImage(File.ReadAllBytes(file));
+                return Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
             }
             return null;
         }
