@@ -163,6 +163,7 @@ public static class Start
     {
         if (!t.gameObject.activeSelf) return;
         b.Append(new string(' ', depth * 2)).Append(t.name);
+        if (t.localScale != Vector3.one) b.Append(" scale=").Append(t.localScale);
         foreach (Component c in t.gameObject.GetComponents<Component>())
         {
             if (c is Text text) b.Append(" text=\"").Append(text.text.Replace("\n", "\\n")).Append('"').Append(text.enabled ? "" : " (off)");
