@@ -3,8 +3,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The eliminator levels "E&lt;n&gt;": a monster over a bonus, a plate and a stake; the plate also fires an eliminator
-/// cannon. In odd levels the monster rests on a brick (E1 adds the tutorial hands), in even ones a blob holds it.
+/// The eliminator levels "E&lt;n&gt;": a monster over a bonus (it fades when left 10 seconds), a plate and a stake;
+/// the plate also fires an eliminator cannon. In odd levels the monster rests on a brick (E1 adds the tutorial
+/// hands), in even ones a blob holds it.
 /// </summary>
 public static class EliminatorLevelScene
 {
@@ -86,6 +87,15 @@ public static class EliminatorLevelScene
         b.bombsToAdd = 5;
         b.triggerRadius = 0.5f;
         b.bonusAS = B.Audio(go, "bonusGet");
+        // Left uncollected, it fades (its part's alpha) and goes with its vanishing effect, a child hidden till then.
+        b.disappearing = true;
+        b.delayBeforeStartDisappearing = 10f;
+        b.speedOfDisappearing = 0.1f;
+        b.disappearClip = B.Clip("bonusDisappear");
+        SpriteRenderer part = B.Renderer("0", go.transform.Find("bonus"));
+        part.gameObject.AddComponent<ReattachSpriteForObject>().sr = part;
+        GameObject cloud = B.Go("collectedBombCloud", go.transform);
+        b.bombDisappearingEffect = LevelParts.MovieClip<CollectedBombDisappearingEffect>(cloud, "collectedBombCloud");
         GameObject canvas = B.Ui("bombsLabel", go.transform);
         canvas.AddComponent<Canvas>();
         Text t = B.Text("bombsText", canvas.transform);

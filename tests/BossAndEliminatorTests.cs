@@ -135,6 +135,8 @@ public class BossAndEliminatorTests : GameTest
         Wait(3);
         Assert.Equal("E2", Scene());
         Assert.Equal(2, PlayerPrefs.GetInt("currentLevelEliminatorKey"));
+        Wait(10);
+        Assert.Null(GameObject.Find("bonus")); // left alone, it has faded and gone
         Assert.Empty(EngineLoop.Errors);
     }
 
