@@ -5,7 +5,8 @@ using UnityEngine;
 /// The cannon levels "&lt;room&gt;-&lt;level&gt;" (levels 1 to 19): the cannon, a monster in the open, a
 /// monster resting on a destroying brick, the backs and sky. Level 1 of a room is a tutorial level
 /// with a hand over the first monster; level 5 is a rate-me level; level 8 carries the other
-/// ways to die (KillParts), level 7 the decor (DecorParts).
+/// ways to die (KillParts), level 7 the decor (DecorParts), level 9 the parts that break and the
+/// hinge markers (BreakParts).
 /// </summary>
 public static class LevelScene
 {
@@ -33,6 +34,7 @@ public static class LevelScene
         if (lc.tutorialLevel) Hand(new Vector3(1f, -1.3f, 0f));
         if (level == 8) KillParts.Add();
         if (level == 7) DecorParts.Add(lc);
+        if (level == 9) BreakParts.Add();
     }
 
     /// <summary>The tutorial hands with one hand tapping at the point.</summary>
