@@ -41,13 +41,7 @@ public static class ButtonParts
         sawSound.spriteRenderer = zone;
         sawSound.sawSoundTriggerAS = B.Audio(zone.gameObject, "sawWhoosh");
 
-        GameObject button = B.Go("button");
-        button.transform.position = new Vector3(3f, -4f, 0f);
-        button.AddComponent<BoxCollider2D>().isTrigger = true;
-        ButtonLevelController b = button.AddComponent<ButtonLevelController>();
-        b.movingpart = B.Renderer("buttonTop", B.Go("buttonMover", button.transform).transform).gameObject;
-        b.audioSourceButton = B.Audio(button, "buttonClick");
-        b.objectForButtonMessage = new[] { press.gameObject, saw };
+        GameObject button = LevelParts.Button("button", new Vector3(3f, -4f, 0f), press.gameObject, saw).gameObject;
 
         BatutPool pool = B.Go("batuts").AddComponent<BatutPool>();
         Batut("batut1", pool.transform, new Vector3(6.5f, -4.2f, 0f));

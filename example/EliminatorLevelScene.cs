@@ -52,13 +52,7 @@ public static class EliminatorLevelScene
         k.audioSourceKolyaUp = B.Audio(stake, "kolyaUp");
         k.audioSourceKolyaDown = B.Audio(stake, "kolyaDown");
 
-        GameObject plate = B.Go("plate");
-        plate.transform.position = new Vector3(0f, -2.5f, 0f);
-        plate.AddComponent<BoxCollider2D>().isTrigger = true;
-        ButtonLevelController p = plate.AddComponent<ButtonLevelController>();
-        p.movingpart = B.Renderer("plateTop", B.Go("plateMover", plate.transform).transform).gameObject;
-        p.audioSourceButton = B.Audio(plate, "plateClick");
-        p.objectForButtonMessage = new[] { cannon.gameObject, stake };
+        LevelParts.Button("plate", new Vector3(0f, -2.5f, 0f), cannon.gameObject, stake);
     }
 
     private static void Blob(Vector3 position)

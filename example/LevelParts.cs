@@ -182,6 +182,19 @@ public static class LevelParts
         return controller;
     }
 
+    /// <summary>A button that a ball or a falling thing presses (a trigger), with its moving top and click, sending its message to the targets.</summary>
+    public static ButtonLevelController Button(string name, Vector3 at, params GameObject[] targets)
+    {
+        GameObject go = B.Go(name);
+        go.transform.position = at;
+        go.AddComponent<BoxCollider2D>().isTrigger = true;
+        ButtonLevelController b = go.AddComponent<ButtonLevelController>();
+        b.movingpart = B.Renderer(name + "Top", B.Go(name + "Mover", go.transform).transform).gameObject;
+        b.audioSourceButton = B.Audio(go, name + "Click");
+        b.objectForButtonMessage = targets;
+        return b;
+    }
+
     public static T MovieClip<T>(GameObject root, string clip) where T : MovieClipBase
     {
         B.Go(clip, root.transform).AddComponent<AnimationMovieClipController>();
