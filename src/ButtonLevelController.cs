@@ -100,8 +100,13 @@ public class ButtonLevelController : MonoBehaviour {
 	}
 	
 	private void _Check() {
-		// Destroyed colliders compare equal to null, so this removes one stale entry per poll.
-		_collidersOnTheButton.Remove(null);
+		// Destroyed colliders compare equal to null without being null references, so each is
+		// removed by that comparison.
+		for (int i = _collidersOnTheButton.Count - 1; i >= 0; i--) {
+			if ((Collider2D)_collidersOnTheButton[i] == null) {
+				_collidersOnTheButton.RemoveAt(i);
+			}
+		}
 		if (_collidersOnTheButton.Count == 0) {
 			if (_isPressed && _canbeUnpressed) {
 				_UnPressButton ();

@@ -51,6 +51,22 @@ public class ButtonPartsTests : GameTest
     }
 
     [Fact]
+    public void TheButtonRisesOnceWhatRestsOnItIsDestroyedWithoutLeaving()
+    {
+        StartLevel(1, 10);
+        Wait(3);
+        GameObject stone = new GameObject("stone");
+        stone.transform.position = Find("button").transform.position;
+        stone.AddComponent<Rigidbody2D>().isKinematic = true;
+        stone.AddComponent<BoxCollider2D>();
+        Wait(1);
+        Assert.Equal(-0.2f, Find("buttonMover").transform.localPosition.y, 3);
+        Object.Destroy(stone);
+        Wait(2);
+        Assert.Equal(0f, Find("buttonMover").transform.localPosition.y, 3);
+    }
+
+    [Fact]
     public void AWinWithOnePressSetOffByTheButtonReachesTheLevelsAchievementsReportedOnce()
     {
         StartLevel(1, 10);
