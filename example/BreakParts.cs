@@ -48,7 +48,9 @@ public static class BreakParts
         HingeStaticJointHard hard = Marker<HingeStaticJointHard>("hingeHard", new Vector3(-8.1f, 4.75f, 0f));
         hard.mainBody = stone;
         hard.secondBodies = new[] { Block("stoneBlock", hard.transform.position, null) };
-        hard.secondBodies[0].GetComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
+        // Half as wide and turned upright: a block 0.5 high and 1 wide.
+        hard.secondBodies[0].transform.localScale = new Vector3(0.5f, 1f, 1f);
+        hard.secondBodies[0].transform.localEulerAngles = new Vector3(0f, 0f, 90f);
     }
 
     /// <summary>A kinematic barrel (tag Barrel) with its explosion and fire prefabs and seven pieces (one piece prefab).</summary>

@@ -32,12 +32,15 @@ public class HingeStaticJointHard : MonoBehaviour
 
             Vector3 pos = mainBody.transform.position;
             Quaternion rot = mainBody.transform.rotation;
+            // Radius, size and points are local values, so they are carried from the second body's
+            // scale and rotation into mainBody's.
+            Vector3 sbScale = sb.transform.lossyScale, mainScale = mainBody.transform.lossyScale;
             // Only the first circle, box or polygon collider is copied, checked in that order. Any
             // other shape is not copied but is still destroyed below.
             if (sb.GetComponent<CircleCollider2D>() != null)
             {
                 CircleCollider2D collider = LevelController.CopyComponent(sb.GetComponent<CircleCollider2D>(), mainBody);
-                collider.radius = sb.GetComponent<CircleCollider2D>().radius;
+                collider.radius = sb.GetComponent<CircleCollider2D>().radius * Mathf.Max(Mathf.Abs(sbScale.x), Mathf.Abs(sbScale.y)) / Mathf.Max(Mathf.Abs(mainScale.x), Mathf.Abs(mainScale.y));
                 // The offset places the copy at the second body's position in mainBody's local
                 // space.
                 collider.offset = mainBody.transform.InverseTransformPoint(sb.transform.position);
@@ -45,13 +48,17 @@ public class HingeStaticJointHard : MonoBehaviour
             else if (sb.GetComponent<BoxCollider2D>() != null)
             {
                 BoxCollider2D collider = LevelController.CopyComponent(sb.GetComponent<BoxCollider2D>(), mainBody);
-                collider.size = sb.GetComponent<BoxCollider2D>().size;
+                Vector3 size = mainBody.transform.InverseTransformVector(sb.transform.TransformVector(sb.GetComponent<BoxCollider2D>().size));
+                collider.size = new Vector2(Mathf.Abs(size.x), Mathf.Abs(size.y));
                 collider.offset = mainBody.transform.InverseTransformPoint(sb.transform.position);
             }
             else if (sb.GetComponent<PolygonCollider2D>() != null)
             {
                 PolygonCollider2D collider = LevelController.CopyComponent(sb.GetComponent<PolygonCollider2D>(), mainBody);
-                collider.points = sb.GetComponent<PolygonCollider2D>().points;
+                Vector2[] points = sb.GetComponent<PolygonCollider2D>().points;
+                for (int p = 0; p < points.Length; p++)
+                    points[p] = mainBody.transform.InverseTransformVector(sb.transform.TransformVector(points[p]));
+                collider.points = points;
                 collider.offset = mainBody.transform.InverseTransformPoint(sb.transform.position);
             }
             // Reparenting makes the visuals follow mainBody.

@@ -20,6 +20,10 @@ public class BreakPartsTests : GameTest
         Assert.Equal(pool.GetChild(1).GetComponent<Rigidbody2D>(), pool.GetChild(0).GetComponent<HingeJoint2D>().connectedBody);
         Assert.Equal(Find("brickWall2").GetComponent<Rigidbody2D>(), Find("brickWall1").GetComponent<FixedJoint2D>().connectedBody);
         Assert.Equal(2, Find("stone").GetComponents<BoxCollider2D>().Length);
+        // The block's box keeps its size in the world: its scale and turn are carried into the stone's.
+        Vector2 merged = Find("stone").GetComponents<BoxCollider2D>()[1].size;
+        Assert.Equal(1f, merged.x, 3);
+        Assert.Equal(0.5f, merged.y, 3);
         Assert.Equal("stone", Find("stoneBlock").transform.parent.name);
 
         Do("tap -5.5 -4.4");
