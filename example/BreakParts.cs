@@ -78,7 +78,7 @@ public static class BreakParts
         barrel.pieces = new[] { piece, piece, piece, piece, piece, piece, piece };
     }
 
-    /// <summary>A brick wall of the pool: a static collider, its sprite and sound, and two pieces under "pieces".</summary>
+    /// <summary>A brick wall of the pool: a static collider, its sprite and sound, and three pieces under "pieces".</summary>
     private static void Wall(string name, Vector3 position, Transform pool)
     {
         GameObject go = B.Go(name, pool);
@@ -106,11 +106,11 @@ public static class BreakParts
         Pieces(go.transform, "glassPiece");
     }
 
-    /// <summary>Two pieces (layer PieceLayer) under a "pieces" child, as a breaking object holds them.</summary>
+    /// <summary>Three pieces (layer PieceLayer) under a "pieces" child, as a breaking object holds them.</summary>
     private static void Pieces(Transform parent, string name)
     {
         Transform pieces = B.Go("pieces", parent).transform;
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < 3; i++)
         {
             GameObject piece = B.Go(name, pieces);
             piece.layer = LayerMask.NameToLayer("PieceLayer");

@@ -11,6 +11,7 @@ public class DestroyingDynamicObjectController : MovieClipBase
     public AudioSource audioSource;
     public AudioClip[] crackSounds, breakSounds;
     PieceController[] _pieceControllers;
+    IEnumerator _piecesInit;
     Transform tempTR;
     public float sensitivity = 300, sensitivity2 = 500, pushPiecesForce = 3.5f;
     public bool canCrackFromHit = true, skipFirstSharpHit;
@@ -32,8 +33,8 @@ public class DestroyingDynamicObjectController : MovieClipBase
         // PieceController.
         _pieceControllers = new PieceController[tempTR.childCount];
         // Pieces are set up one per frame, so for the first frames some entries of the array are
-        // still null.
-        StartCoroutine(InitPieces());
+        // still null; a break in those frames sets up the rest at once.
+        StartCoroutine(_piecesInit = InitPieces());
 
         _totalFrames = _animation.GetFrameCountOfAnimation("onlyOneAnimation");
 
@@ -68,6 +69,7 @@ public class DestroyingDynamicObjectController : MovieClipBase
         if (__actor && __actor.tag == "Sharp" && breakFromSharp)
         {
             InstantBreak(__collision.collider);
+            return;
         }
 
         if (!canCrackFromHit)
@@ -171,8 +173,10 @@ public class DestroyingDynamicObjectController : MovieClipBase
         _currentFrame++;
         if (_currentFrame == _totalFrames)
         {          
-            // Needs a live object, because the pieces are pushed away from its position.
-            _explosionPosition = __obj.transform.position;
+            // The pieces are pushed away from the object's position; without one, from the
+            // position last kept.
+            if (__obj != null)
+                _explosionPosition = __obj.transform.position;
             _ExplodeWithPiece();
         }
         else
@@ -215,6 +219,8 @@ public class DestroyingDynamicObjectController : MovieClipBase
         _collider.enabled = false;
         _animation.gameObject.SetActive(false);
 
+        // Pieces that InitPieces has not reached yet are set up now.
+        while (_piecesInit.MoveNext()) { }
         for (int i = 0; i < _pieceControllers.Length; i++)
         {
             PieceController __piece = _pieceControllers[i];

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -55,6 +56,20 @@ public class BreakPartsTests : GameTest
         Assert.Equal(new[] { "monsterBarrel@2", "monsterGlass@3", "monster1@4", "monster2@4" }, dead);
         Assert.Equal(GameState.WINNING, GameManager.Instance.gameState);
         Assert.Equal(4, Pref("TOTAL_MONSTERS_KILLED_KEY"));
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
+    public void AGlassBrokenInItsFirstFramesSendsOutAllItsPieces()
+    {
+        StartLevel(1, 9);
+        Wait(3);
+        // A new glass: one frame sets up two of its three pieces, then the heavy stone breaks it.
+        GameObject glass = Object.Instantiate(Find("glass"));
+        EngineLoop.Frame();
+        glass.transform.position = Find("stone").transform.position;
+        EngineLoop.Frame();
+        Assert.Equal(3, Object.FindObjectsOfType<PieceController>().Count(p => p.name == "glassPiece" && p.transform.parent == null));
         Assert.Empty(EngineLoop.Errors);
     }
 }
