@@ -28,6 +28,7 @@ public class MonsterBoxController : StaticMovieClip
     /// Куски коробки, разлетающиеся после уничтожения
     /// </summary>
     private PieceController[] _pieceControllers;
+    private IEnumerator _piecesInit;
 
     /// <summary>
     /// Силушка, с которой расфигаривает куски коробки
@@ -84,14 +85,14 @@ public class MonsterBoxController : StaticMovieClip
 		// найдем все куски
 		tempPieceT = transform.Find("pieces");
 		// The array is sized now, but its slots fill one per frame in InitPieces, so it holds
-		// nulls for the first frames after Start.
+		// nulls for the first frames after Start, until Explode sets up the rest.
 		_pieceControllers = new PieceController[tempPieceT.childCount];
-		StartCoroutine(InitPieces());
+		StartCoroutine(_piecesInit = InitPieces());
 
 		// а теперь нолю монстрей
 		Transform monsters = transform.Find ("mnstrs");
-		// Sized by child count, but a child whose name matches no prefab leaves a null slot at the
-		// end, and Explode would then fail on it.
+		// Sized by child count, then cut to the monsters made, since a child whose name matches no
+		// prefab makes none.
 		_monstersControllers = new MonstrController[monsters.childCount];
 
 		int increment = 0;
@@ -123,14 +124,16 @@ public class MonsterBoxController : StaticMovieClip
 			}
 		}
 
+		System.Array.Resize(ref _monstersControllers, increment);
+
 		// The repeat interval is drawn once, so each box checks at its own fixed rate of 2 to 4
 		// seconds.
 		InvokeRepeating("CheckBoxRoutines", 2f, Random.Range(2f, 4f));
 	}
 
 	/// <summary>
-	/// Initialises one piece per frame to spread the cost; an Explode in the first frames can reach
-	/// pieces not yet set up.
+	/// Initialises one piece per frame to spread the cost; an Explode in the first frames sets up
+	/// the pieces not reached yet.
 	/// </summary>
 	private IEnumerator InitPieces()
 	{
@@ -204,6 +207,7 @@ public class MonsterBoxController : StaticMovieClip
 		Utils.NullObjectInArray(this.gameObject, LevelController.levelController.liveAfterCompleteObjectCPTrue);
 
 		// Создадим куски
+		while(_piecesInit.MoveNext()) { }
 		for(int i=0; i<_pieceControllers.Length; i++)
 		{
 			var _piece = _pieceControllers[i];
@@ -272,6 +276,8 @@ public class MonsterBoxController : StaticMovieClip
 		for(int i=0; i<_monstersControllers.Length; i++)
 		{
 			var __monster = _monstersControllers[i];
+			// A monster let out below the level has already died and gone.
+			if(!__monster) continue;
 
 			// Reparented again here, although Explode has already done it.
 			__monster.transform.parent = transform.parent;

@@ -47,4 +47,21 @@ public class KillTests : GameTest
         Assert.Equal(10, Pref("TOTAL_MONSTERS_KILLED_KEY"));
         Assert.Empty(EngineLoop.Errors);
     }
+
+    [Fact]
+    public void ACrateThatSpawnsBelowTheLevelWithAStrangerAmongItsMonstersBreaksAndLetsThemOut()
+    {
+        StartLevel(1, 8);
+        Wait(3);
+        GameObject crate = Find("crate");
+        B.Go("plank", crate.transform.Find("mnstrs"));
+        // Its first Update, with one of its two pieces set up, finds it below the level.
+        GameObject box = Object.Instantiate(crate);
+        box.transform.position = new Vector3(0f, -25f, 0f);
+        EngineLoop.Frame();
+        Assert.Equal(2, Object.FindObjectsOfType<PieceController>().Count(p => p.name == "cratePiece" && p.transform.parent == null));
+        Assert.Equal(4, Object.FindObjectsOfType<MonstrController>().Count(m => m.name == "monsterCrate(Clone)" && m.transform.parent == null));
+        Wait(1);
+        Assert.Empty(EngineLoop.Errors);
+    }
 }
