@@ -20,7 +20,9 @@ public class FireController : MovieClipBase
         if (!_inited)
         {
             InitFire();
-            StartFire();
+            // Without a level controller the fire is not inited, and it does not start.
+            if (_inited)
+                StartFire();
         }
     }
 

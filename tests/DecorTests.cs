@@ -45,4 +45,13 @@ public class DecorTests : GameTest
         foreach (string s in Sounds) Assert.False(Audio(s).isPlaying, s);
         Assert.Empty(EngineLoop.Errors);
     }
+
+    [Fact]
+    public void AFireOutsideALevelStaysOutWithoutAnError()
+    {
+        LevelParts.Fire(Vector3.zero);
+        Wait(1);
+        Assert.False(GameObject.Find("fire1/fire").GetComponent<AnimationMovieClipController>().isPlaying);
+        Assert.Empty(EngineLoop.Errors);
+    }
 }
