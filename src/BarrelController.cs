@@ -21,6 +21,7 @@ public class BarrelController : StaticMovieClip {
 
 	public GameObject[] pieces;
 	PieceController[] piecesReady;
+	IEnumerator piecesInit;
 
 	bool inited;
 
@@ -45,8 +46,8 @@ public class BarrelController : StaticMovieClip {
         }
         piecesReady = new PieceController[countOfPieces];
         // Spread over frames, one piece per frame, to avoid a spike. If Explode runs before this
-        // finishes, some array entries are still null.
-        StartCoroutine(InitPieces());
+        // finishes, it sets up the rest at once.
+        StartCoroutine(piecesInit = InitPieces());
 
         GameObject __newExplosion = Object.Instantiate(explosionPrefab);
         // These positions park prepared objects away from the play area until they are used.
@@ -116,6 +117,7 @@ public class BarrelController : StaticMovieClip {
         __fireController.AjustFireWithCoords(transform.position);
 
 
+        while (piecesInit.MoveNext()) { }
         StartCoroutine(_SpreadPieces());
 
         Invoke("DestroyMovieClip", 5f);
