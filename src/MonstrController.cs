@@ -679,10 +679,10 @@ public class MonstrController : MovieClipBase
 	/// </summary>
 	private void Update()
 	{
-		// Runs every frame, so the notification and DestroyMovieClip repeat until the object is
-		// actually gone.
-		if(transform.position.y < yForDie)
+		// A dying monster has its own death notice, so only a live one is counted dead here, once.
+		if(!_isDying && transform.position.y < yForDie)
 		{
+			_isDying = true;
 			// оповещаем о смерти монстра
 			NotificationCenter.getI.postNotification("MONSTER_DEAD_NOTIFY", gameObject);
 			

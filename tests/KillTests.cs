@@ -49,6 +49,22 @@ public class KillTests : GameTest
     }
 
     [Fact]
+    public void ADeadMonsterCarriedBelowTheLevelIsNotCountedDeadAgain()
+    {
+        List<string> dead = new List<string>();
+        StartLevel(1, 8);
+        Wait(1);
+        NotificationCenter.getI.addCallback("MONSTER_DEAD_NOTIFY", s => dead.Add(((GameObject)s).name));
+        Wait(2.5f);
+        // A shot kills the monster on the mechanism's brick; the brick, tapped, carries it below the level.
+        Do("tap 6 2.4");
+        Wait(2);
+        Do("tap 6.5 0.8");
+        Wait(4);
+        Assert.Single(dead, n => n == "monsterMechanism");
+    }
+
+    [Fact]
     public void ACrateThatSpawnsBelowTheLevelWithAStrangerAmongItsMonstersBreaksAndLetsThemOut()
     {
         StartLevel(1, 8);
