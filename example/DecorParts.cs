@@ -73,8 +73,9 @@ public static class DecorParts
         saw.transform.position = new Vector3(7f, 4f, 0f);
         MotorJointController motor = LevelParts.MovieClip<MotorJointController>(saw, "saw");
         saw.AddComponent<LoopSoundScript>().audioSourceLoop = Loop(saw, "sawLoop");
+        // The mount is not assigned: the motor finds it at its point, listed there before the disc.
+        Body("sawMount", saw.transform.position).AddComponent<BoxCollider2D>();
         motor.firstBody = Body("sawDisc", saw.transform.position).AddComponent<CircleCollider2D>();
-        motor.secondBody = Body("sawMount", saw.transform.position).AddComponent<BoxCollider2D>();
 
         GameObject torch = B.Go("torch");
         torch.tag = "Torch";

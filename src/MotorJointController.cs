@@ -48,8 +48,9 @@ public class MotorJointController : MovieClipBase
 		// assigned, or no joint is made.
 		if(cols.Length == 2 || (firstBody != null && secondBody != null))
 		{
-			Collider2D first = firstBody != null ? firstBody : cols[0];
-			Collider2D second = secondBody != null ? secondBody : cols[1];
+			// A body found at the point is the one of the two that is not the body already assigned.
+			Collider2D first = firstBody != null ? firstBody : (cols[0] != secondBody ? cols[0] : cols[1]);
+			Collider2D second = secondBody != null ? secondBody : (cols[1] != first ? cols[1] : cols[0]);
 			
 			// пытаемся установить риб бади
 			if(!first.GetComponent<Rigidbody2D>())
@@ -148,7 +149,8 @@ public class MotorJointController : MovieClipBase
 	
 	void Update()
 	{
-		if(_isChangingSpeed)
+		// Without a joint (no bodies found at the start) there is no motor to change.
+		if(_isChangingSpeed && __jointScript)
 		{
 			JointMotor2D motorRef = __jointScript.motor; // настройки мотора
 			// ставим интерполяц. скорость. До тех пор, пока екст скорость не = установлена

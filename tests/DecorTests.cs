@@ -27,6 +27,7 @@ public class DecorTests : GameTest
         Assert.Equal("thunder", Audio("lightnings").clip.name);
         Assert.True(lc.forPressChangingPC > 0);
         Assert.Equal(1f, GameObject.Find("sawDisc").GetComponent<HingeJoint2D>().motor.motorSpeed);
+        Assert.Equal(GameObject.Find("sawMount").GetComponent<Rigidbody2D>(), GameObject.Find("sawDisc").GetComponent<HingeJoint2D>().connectedBody);
         Assert.NotNull(GameObject.Find("batut").GetComponent<BoxCollider2D>().sharedMaterial);
         foreach (string s in Sounds) Assert.True(Audio(s).isPlaying, s);
 
