@@ -75,7 +75,8 @@ public class PressController : MonoBehaviour {
 		                                       "scale",_initScaleOfMount,
 		                                       "time",timeUp));
 
-        if(!_buttonMessage)
+        // A cycled press goes on with its cycle after a drop set off by a button too.
+        if(cycled)
             Invoke("_Drop",delayBeforeDrop);
 
         pressMovingAudioSource.Stop();

@@ -49,6 +49,17 @@ public class KillTests : GameTest
     }
 
     [Fact]
+    public void ACycledPressSetOffByAButtonGoesOnWithItsCycle()
+    {
+        StartLevel(1, 8);
+        Wait(2);
+        Find("press").SendMessage("ButtonPressedMessage");
+        int drops = LevelController.levelController.forPressChangingPC;
+        Wait(6);
+        Assert.Equal(drops + 2, LevelController.levelController.forPressChangingPC);
+    }
+
+    [Fact]
     public void ADeadMonsterCarriedBelowTheLevelIsNotCountedDeadAgain()
     {
         List<string> dead = new List<string>();
