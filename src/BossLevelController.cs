@@ -150,9 +150,10 @@ public class BossLevelController : MonoBehaviour {
 
     private IEnumerator _LivesRecovering ()
     {
-        // Steps of onePieceOfLife may overshoot the target: 50 up to 80 in steps of 3 ends at 83.
+        // Steps of onePieceOfLife may overshoot the target: 50 up to 80 in steps of 3 ends at 83;
+        // never past the start value: 90 up to 100 ends at 100.
         while (bossLives < _livesToRecover) {
-            bossLives += onePieceOfLife;
+            bossLives = Mathf.Clamp(bossLives + onePieceOfLife, 0, _initLives);
             NotificationCenter.getI.postNotification("UPDATE_ONE_PIECE_OF_LIVE_NOTIFY", gameObject);
             yield return new WaitForSeconds (delayBefreRecoverOnePieceOfLive);
         }

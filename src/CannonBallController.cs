@@ -145,8 +145,10 @@ public class CannonBallController : MovieClipBase
 		if (!LevelController.levelController) {
 			return;
 		}
+		// As in Ignite, no blast once the level is passed: the fuse is set back and the bomb stays.
 		if (LevelController.levelController && LevelController.levelController.IsLevelPassed()) {
 			_animation.SetConcreteFrame ("first", 0);
+			return;
 		}
 
 		Explode(null);

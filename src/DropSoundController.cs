@@ -32,9 +32,9 @@ public class DropSoundController : MonoBehaviour
             {                
                 dropAS.clip = dropSounds[UnityEngine.Random.Range(0, dropSounds.Length)];
                 // Example: maximum volume 1, speed 6 and maximum speed 12 give volume 0.5; speeds
-                // above the maximum are clamped to 1.
+                // above the maximum are clamped to the maximum volume.
                 float __volume = maximumVolume * pCollision.relativeVelocity.magnitude / maximumSoundVelocity;                
-                dropAS.volume = Mathf.Clamp(__volume, 0, 1);
+                dropAS.volume = Mathf.Clamp(__volume, 0, maximumVolume);
                 dropAS.Play();
                 canDropSound = false;
                 Invoke("CanDropSoundInvoke", pauseBetweenSound);

@@ -69,9 +69,10 @@ public class KolyaController : MonoBehaviour
             return;
         }
 
-        // Stops a running Downing or Rising so a repeat press restarts the rise from the current
-        // height.
+        // Stops a running Downing or Rising, and a descent already scheduled, so a repeat press
+        // restarts the rise from the current height.
         StopAllCoroutines();
+        CancelInvoke("_DownAfterPause");
         StartCoroutine(Rising());
 
         // A stake listed in both arrays leaves propertyCP false, since the second check runs last.
@@ -103,8 +104,7 @@ public class KolyaController : MonoBehaviour
         _pos2.y = maxY;
         kolya.transform.localPosition = _pos2;
 
-        // Invoke is separate from coroutines, so StopAllCoroutines on a new press does not cancel
-        // an already scheduled descent.
+        // Invoke is separate from coroutines, so a new press cancels this descent on its own.
         Invoke("_DownAfterPause", delayBeforeDown);
     }
 

@@ -299,8 +299,10 @@ public class LevelController : MonoBehaviour {
 		}
 		PlayerPrefs.Save ();
 		// The shakes bring the background back to this position before each shake, so shakes that
-		// overlap do not make it drift.
-		oldBackPosition = _backNightRenderer.transform.position;
+		// overlap do not make it drift. A level with no night background has none to shake.
+		if (_backNightRenderer) {
+			oldBackPosition = _backNightRenderer.transform.position;
+		}
 	}
 	void PlayMusicAmbientInvoke () {
 		Invoke ("PlayAmbientAndMusic", 1.0f);
@@ -1020,6 +1022,7 @@ public class LevelController : MonoBehaviour {
 		if (eliminatorLevel &&  !_levelPassed && GameManager.Instance.gameState == GameState.LEVEL) {
 			if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android) {
 				if (Input.touches.Length > 0 && Input.touches [0].phase == TouchPhase.Ended) {
+					eliminatorTapAS.Play ();
 				}
 			} else {
 				if (Input.GetMouseButtonUp (0)) {
