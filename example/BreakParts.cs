@@ -48,7 +48,9 @@ public static class BreakParts
         HingeStaticJointHard hard = Marker<HingeStaticJointHard>("hingeHard", new Vector3(-8.1f, 4.75f, 0f));
         hard.mainBody = stone;
         hard.secondBodies = new[] { Block("stoneBlock", hard.transform.position, null) };
-        hard.secondBodies[0].GetComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
+        // Half as wide and turned upright: a block 0.5 high and 1 wide.
+        hard.secondBodies[0].transform.localScale = new Vector3(0.5f, 1f, 1f);
+        hard.secondBodies[0].transform.localEulerAngles = new Vector3(0f, 0f, 90f);
     }
 
     /// <summary>A kinematic barrel (tag Barrel) with its explosion and fire prefabs and seven pieces (one piece prefab).</summary>
@@ -76,7 +78,7 @@ public static class BreakParts
         barrel.pieces = new[] { piece, piece, piece, piece, piece, piece, piece };
     }
 
-    /// <summary>A brick wall of the pool: a static collider, its sprite and sound, and two pieces under "pieces".</summary>
+    /// <summary>A brick wall of the pool: a static collider, its sprite and sound, and three pieces under "pieces".</summary>
     private static void Wall(string name, Vector3 position, Transform pool)
     {
         GameObject go = B.Go(name, pool);
@@ -104,11 +106,11 @@ public static class BreakParts
         Pieces(go.transform, "glassPiece");
     }
 
-    /// <summary>Two pieces (layer PieceLayer) under a "pieces" child, as a breaking object holds them.</summary>
+    /// <summary>Three pieces (layer PieceLayer) under a "pieces" child, as a breaking object holds them.</summary>
     private static void Pieces(Transform parent, string name)
     {
         Transform pieces = B.Go("pieces", parent).transform;
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < 3; i++)
         {
             GameObject piece = B.Go(name, pieces);
             piece.layer = LayerMask.NameToLayer("PieceLayer");

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -20,6 +21,10 @@ public class BreakPartsTests : GameTest
         Assert.Equal(pool.GetChild(1).GetComponent<Rigidbody2D>(), pool.GetChild(0).GetComponent<HingeJoint2D>().connectedBody);
         Assert.Equal(Find("brickWall2").GetComponent<Rigidbody2D>(), Find("brickWall1").GetComponent<FixedJoint2D>().connectedBody);
         Assert.Equal(2, Find("stone").GetComponents<BoxCollider2D>().Length);
+        // The block's box keeps its size in the world: its scale and turn are carried into the stone's.
+        Vector2 merged = Find("stone").GetComponents<BoxCollider2D>()[1].size;
+        Assert.Equal(1f, merged.x, 3);
+        Assert.Equal(0.5f, merged.y, 3);
         Assert.Equal("stone", Find("stoneBlock").transform.parent.name);
 
         Do("tap -5.5 -4.4");
@@ -51,6 +56,20 @@ public class BreakPartsTests : GameTest
         Assert.Equal(new[] { "monsterBarrel@2", "monsterGlass@3", "monster1@4", "monster2@4" }, dead);
         Assert.Equal(GameState.WINNING, GameManager.Instance.gameState);
         Assert.Equal(4, Pref("TOTAL_MONSTERS_KILLED_KEY"));
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
+    public void AGlassBrokenInItsFirstFramesSendsOutAllItsPieces()
+    {
+        StartLevel(1, 9);
+        Wait(3);
+        // A new glass: one frame sets up two of its three pieces, then the heavy stone breaks it.
+        GameObject glass = Object.Instantiate(Find("glass"));
+        EngineLoop.Frame();
+        glass.transform.position = Find("stone").transform.position;
+        EngineLoop.Frame();
+        Assert.Equal(3, Object.FindObjectsOfType<PieceController>().Count(p => p.name == "glassPiece" && p.transform.parent == null));
         Assert.Empty(EngineLoop.Errors);
     }
 }

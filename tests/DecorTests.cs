@@ -27,6 +27,7 @@ public class DecorTests : GameTest
         Assert.Equal("thunder", Audio("lightnings").clip.name);
         Assert.True(lc.forPressChangingPC > 0);
         Assert.Equal(1f, GameObject.Find("sawDisc").GetComponent<HingeJoint2D>().motor.motorSpeed);
+        Assert.Equal(GameObject.Find("sawMount").GetComponent<Rigidbody2D>(), GameObject.Find("sawDisc").GetComponent<HingeJoint2D>().connectedBody);
         Assert.NotNull(GameObject.Find("batut").GetComponent<BoxCollider2D>().sharedMaterial);
         foreach (string s in Sounds) Assert.True(Audio(s).isPlaying, s);
 
@@ -43,6 +44,15 @@ public class DecorTests : GameTest
         Assert.False(GameObject.Find("leavesParticles").GetComponent<ParticleSystem>().loop);
         Assert.True(GameObject.Find("goodLeafSprite").GetComponent<SpriteRenderer>().color.a > 0.9f);
         foreach (string s in Sounds) Assert.False(Audio(s).isPlaying, s);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
+    public void AFireOutsideALevelStaysOutWithoutAnError()
+    {
+        LevelParts.Fire(Vector3.zero);
+        Wait(1);
+        Assert.False(GameObject.Find("fire1/fire").GetComponent<AnimationMovieClipController>().isPlaying);
         Assert.Empty(EngineLoop.Errors);
     }
 }

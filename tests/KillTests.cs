@@ -47,4 +47,48 @@ public class KillTests : GameTest
         Assert.Equal(10, Pref("TOTAL_MONSTERS_KILLED_KEY"));
         Assert.Empty(EngineLoop.Errors);
     }
+
+    [Fact]
+    public void ACycledPressSetOffByAButtonGoesOnWithItsCycle()
+    {
+        StartLevel(1, 8);
+        Wait(2);
+        Find("press").SendMessage("ButtonPressedMessage");
+        int drops = LevelController.levelController.forPressChangingPC;
+        Wait(6);
+        Assert.Equal(drops + 2, LevelController.levelController.forPressChangingPC);
+    }
+
+    [Fact]
+    public void ADeadMonsterCarriedBelowTheLevelIsNotCountedDeadAgain()
+    {
+        List<string> dead = new List<string>();
+        StartLevel(1, 8);
+        Wait(1);
+        NotificationCenter.getI.addCallback("MONSTER_DEAD_NOTIFY", s => dead.Add(((GameObject)s).name));
+        Wait(2.5f);
+        // A shot kills the monster on the mechanism's brick; the brick, tapped, carries it below the level.
+        Do("tap 6 2.4");
+        Wait(2);
+        Do("tap 6.5 0.8");
+        Wait(4);
+        Assert.Single(dead, n => n == "monsterMechanism");
+    }
+
+    [Fact]
+    public void ACrateThatSpawnsBelowTheLevelWithAStrangerAmongItsMonstersBreaksAndLetsThemOut()
+    {
+        StartLevel(1, 8);
+        Wait(3);
+        GameObject crate = Find("crate");
+        B.Go("plank", crate.transform.Find("mnstrs"));
+        // Its first Update, with one of its two pieces set up, finds it below the level.
+        GameObject box = Object.Instantiate(crate);
+        box.transform.position = new Vector3(0f, -25f, 0f);
+        EngineLoop.Frame();
+        Assert.Equal(2, Object.FindObjectsOfType<PieceController>().Count(p => p.name == "cratePiece" && p.transform.parent == null));
+        Assert.Equal(4, Object.FindObjectsOfType<MonstrController>().Count(m => m.name == "monsterCrate(Clone)" && m.transform.parent == null));
+        Wait(1);
+        Assert.Empty(EngineLoop.Errors);
+    }
 }
