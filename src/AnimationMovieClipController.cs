@@ -124,16 +124,19 @@ public class AnimationMovieClipController : MonoBehaviour {
         animationFrameArray = sequenceArray[pName]._frames;
         animationLenght = animationFrameArray.Length;
 
-        // Delay 0 shows the first frame at once. Calling this again while playing adds a second
-        // repeating invoke.
+        // Delay 0 shows the first frame at once. A play still running is cancelled first, so only
+        // one repeating invoke advances the frames.
+        CancelInvoke("_PlayCurrentFrame");
         InvokeRepeating("_PlayCurrentFrame", 0, delay);
     }
 
     public void ChangeDelayBetweenFrames(float pNewDelay) {
         // Restarting at delay 0 shows the current frame immediately rather than after the new
-        // delay.
+        // delay. An animation that has ended or been stopped stays stopped.
         CancelInvoke("_PlayCurrentFrame");
-        InvokeRepeating("_PlayCurrentFrame", 0, pNewDelay);
+        if (isPlaying) {
+            InvokeRepeating("_PlayCurrentFrame", 0, pNewDelay);
+        }
     }
 
     public void StopAnimation() {
@@ -154,12 +157,6 @@ public class AnimationMovieClipController : MonoBehaviour {
         // With startTrigger 3, the action runs once the third frame has been drawn.
         frameCounter++;
 
-        // Resetting to 0 here lets the action checks below compare against 0 on loop, yet they
-        // stay guarded by their executed flags.
-        if (frameCounter >= animationLenght) {
-            _EndPlayAnimation();
-        }
-
         if (!isActionFrameExecuted && actionToPlayAfterFrame != null
             && frameCounter >= frameNumberAction
         ) {
@@ -170,6 +167,12 @@ public class AnimationMovieClipController : MonoBehaviour {
         if (!isAnotherActionFrameExecuted && actionToPlayAfterAnotherFrame != null && frameCounter >= frameNumberAnotherAction) {
             isAnotherActionFrameExecuted = true;
             actionToPlayAfterAnotherFrame();
+        }
+
+        // The end comes after the frame actions, so an action on the last frame fires before the
+        // play ends or the counter goes back to 0; the executed flags keep each to once a play.
+        if (frameCounter >= animationLenght) {
+            _EndPlayAnimation();
         }
     }
 

@@ -202,6 +202,25 @@ public class MainMenuTests : GameTest
         Assert.Empty(EngineLoop.Errors);
     }
 
+    [Fact]
+    public void TheMenuFireClipPlayedAgainRunsOnceFiresItsLastFrameActionAndStaysEndedOnADelayChange()
+    {
+        AnimationMovieClipController fire = Find("decor/menuFire1").GetComponent<MainMenuFireMovieClip>().GetAnimationOfMovieClip();
+        int frames = fire.GetFrameCountOfAnimation("onlyOneAnimation");
+        int lastFrameActions = 0;
+        bool ended = false;
+        fire.PlayAnimation("onlyOneAnimation", () => ended = true, delay: 0.1f, startTrigger: frames, action: () => lastFrameActions++);
+        Wait(frames * 0.1f - 0.15f);
+        Assert.False(ended);
+        Wait(0.2f);
+        Assert.True(ended);
+        Assert.Equal(1, lastFrameActions);
+        fire.ChangeDelayBetweenFrames(0.05f);
+        Wait(0.5f);
+        Assert.False(fire.isPlaying);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
     private static void DebugPresses(int count)
     {
         for (int i = 0; i < count; i++) Press("MainMenu", "pressDebugEnablerHandler");
