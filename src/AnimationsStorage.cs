@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using UnityEngine;
 
 
@@ -200,15 +201,15 @@ public class AnimationsStorage {
                     // alpha is field 4 and rotation is field 3.
                     if (_temp3.Length > 2) {
                         _tempPart._s = false;
-                        // Convert uses the current culture, so decimal separators in the data must
-                        // match it.
-                        _tempPart._x = (float)Convert.ToDouble(_temp3[1]);
-                        _tempPart._y = (float)Convert.ToDouble(_temp3[2]);
+                        // The data is written with dot decimals, so it is read in the invariant
+                        // culture whatever the device's locale.
+                        _tempPart._x = (float)Convert.ToDouble(_temp3[1], CultureInfo.InvariantCulture);
+                        _tempPart._y = (float)Convert.ToDouble(_temp3[2], CultureInfo.InvariantCulture);
 
-                        _tempPart._scaleX = (float)Convert.ToDouble(_temp3[5]);
-                        _tempPart._scaleY = (float)Convert.ToDouble(_temp3[6]);
+                        _tempPart._scaleX = (float)Convert.ToDouble(_temp3[5], CultureInfo.InvariantCulture);
+                        _tempPart._scaleY = (float)Convert.ToDouble(_temp3[6], CultureInfo.InvariantCulture);
 
-                        _tempPart._alpha = (float)Convert.ToDouble(_temp3[4]);
+                        _tempPart._alpha = (float)Convert.ToDouble(_temp3[4], CultureInfo.InvariantCulture);
                         _tempPart._rotation = Convert.ToInt16(_temp3[3]);
                     } else {
                         _tempPart._s = true;

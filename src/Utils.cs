@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
 using System;
+using System.Globalization;
 using System.IO;
 
 public class Utils
@@ -62,7 +63,7 @@ public class Utils
         foreach (XmlNode node in nodeList)
         {
             float newLineSpace = 0;
-            if (node.Attributes["lineSpace"] != null) newLineSpace = (float)Convert.ToDouble(node.Attributes["lineSpace"].Value);
+            if (node.Attributes["lineSpace"] != null) newLineSpace = (float)Convert.ToDouble(node.Attributes["lineSpace"].Value, CultureInfo.InvariantCulture);
             string newText = node.Attributes["text"].Value.Replace("jopajopa", "\n");
 
             // Hashtable.Add throws on a repeated name. A node without "name" or "text" also

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -178,6 +179,26 @@ public class MainMenuTests : GameTest
         LocalizationItem item = Utils.GetLocalizedString("_loc_cloudFoundChangesText");
         Assert.Equal("Your saved game has progress from another device.\nUse it?", item.text);
         Assert.Equal(1.2f, item.lineSpacing);
+    }
+
+    [Fact]
+    public void UnderACommaDecimalLocaleTheDotDecimalTextsAndClipsReadTheSame()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            Restart();
+            Assert.Equal(1.2f, Utils.GetLocalizedString("_loc_cloudFoundChangesText").lineSpacing);
+            StartLevel(1, 1);
+            Wait(3);
+            Assert.Equal(-0.5f, Find("hands/hand/hand/0").transform.localPosition.y);
+            Assert.Empty(EngineLoop.Errors);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
