@@ -84,6 +84,8 @@ public class SpriteReattacher : MonoBehaviour
 			{
 				Transform t = pGameObject.transform.GetChild(i);
 				SpriteRenderer srenderer = t.GetComponent<SpriteRenderer>();
+				// A child without a SpriteRenderer is no sprite part and is skipped.
+				if(!srenderer) continue;
 				string nameSprite = pGameObject.name +"_" +t.name;
 				// There is no break here, so if several sprites match, the last one in allSprites
 				// is kept.
@@ -92,8 +94,6 @@ public class SpriteReattacher : MonoBehaviour
 					if(s.name == nameSprite ||
 						s.name == nameSprite + "_bloodPart")
 					{
-						// A matching child without a SpriteRenderer throws here, and the check
-						// below throws for any child without one.
 						srenderer.sprite = s;
 						
 						ReattachSpriteForObject re = t.GetComponent<ReattachSpriteForObject>();
