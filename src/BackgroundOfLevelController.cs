@@ -32,8 +32,8 @@ public class BackgroundOfLevelController : MonoBehaviour {
         Debug.Log("Back path: " + pathToPicBack);
         gameObject.transform.localScale = new Vector3(scaleT, scaleT, 1f);
 
-        // This texture is created even when a cached one is reused, in which case it is replaced
-        // right away.
+        // This texture is created even when a cached one is reused, in which case it is destroyed
+        // and replaced right away.
         textureTemp = new Texture2D(widthT, widthT, TextureFormat.RGBA4444, false);
 
         if (gameObject.name.EndsWith("_day")) {
@@ -62,6 +62,7 @@ public class BackgroundOfLevelController : MonoBehaviour {
                 
             }
         } else {
+            Destroy(textureTemp);
             textureTemp = InitGame.Instance.loadedTextureBackOfLevel;
         }
         useCurrentBack();
@@ -79,6 +80,7 @@ public class BackgroundOfLevelController : MonoBehaviour {
                 textureTemp.LoadImage(fileData);
             }
         } else {
+            Destroy(textureTemp);
             textureTemp = InitGame.Instance.loadedTextureBackOfLevelDay;
         }
         useCurrentBack();
@@ -88,6 +90,7 @@ public class BackgroundOfLevelController : MonoBehaviour {
         WWW www = new WWW(pathToPicBack);
         yield return www;
         www.LoadImageIntoTexture(textureTemp);
+        www.Dispose();
         useCurrentBack();
     }
 

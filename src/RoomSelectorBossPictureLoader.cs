@@ -39,6 +39,7 @@ public class RoomSelectorBossPictureLoader : MonoBehaviour {
 		WWW www = new WWW(sTempPath);
 		yield return www;
 		www.LoadImageIntoTexture(textureTemp);
+		www.Dispose();
 		useCurrentBack();
 	}
 	

@@ -186,6 +186,7 @@ public class Utils
             // The file is copied to "db" in persistent data, overwriting it on each call.
             filePath = Application.persistentDataPath + "/" + "db";
             File.WriteAllBytes(filePath, www.bytes);
+            www.Dispose();
         }
         else if (Application.platform == RuntimePlatform.IPhonePlayer)
         {

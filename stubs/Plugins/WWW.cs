@@ -16,5 +16,7 @@ namespace UnityEngine
         {
             if (bytes.Length > 0) texture.LoadImage(bytes);
         }
+
+        public void Dispose() { }
     }
 }
