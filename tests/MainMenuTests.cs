@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -181,6 +182,26 @@ public class MainMenuTests : GameTest
     }
 
     [Fact]
+    public void UnderACommaDecimalLocaleTheDotDecimalTextsAndClipsReadTheSame()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            Restart();
+            Assert.Equal(1.2f, Utils.GetLocalizedString("_loc_cloudFoundChangesText").lineSpacing);
+            StartLevel(1, 1);
+            Wait(3);
+            Assert.Equal(-0.5f, Find("hands/hand/hand/0").transform.localPosition.y);
+            Assert.Empty(EngineLoop.Errors);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
     public void MusicAndSnapshotFollowTheSettings()
     {
         Assert.Equal("mainMenuMusic", InitGame.Instance.musicAS.clip.name);
@@ -199,6 +220,25 @@ public class MainMenuTests : GameTest
         Press("OptionsPanel(Clone)", "MusicSwitch");
         Assert.True(InitGame.Instance.musicAS.isPlaying);
         Assert.Equal("UIOnGameOffMusicOn", AudioMixerSnapshot.current.name);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
+    public void TheMenuFireClipPlayedAgainRunsOnceFiresItsLastFrameActionAndStaysEndedOnADelayChange()
+    {
+        AnimationMovieClipController fire = Find("decor/menuFire1").GetComponent<MainMenuFireMovieClip>().GetAnimationOfMovieClip();
+        int frames = fire.GetFrameCountOfAnimation("onlyOneAnimation");
+        int lastFrameActions = 0;
+        bool ended = false;
+        fire.PlayAnimation("onlyOneAnimation", () => ended = true, delay: 0.1f, startTrigger: frames, action: () => lastFrameActions++);
+        Wait(frames * 0.1f - 0.15f);
+        Assert.False(ended);
+        Wait(0.2f);
+        Assert.True(ended);
+        Assert.Equal(1, lastFrameActions);
+        fire.ChangeDelayBetweenFrames(0.05f);
+        Wait(0.5f);
+        Assert.False(fire.isPlaying);
         Assert.Empty(EngineLoop.Errors);
     }
 
