@@ -37,7 +37,6 @@ public class InitGame : MonoBehaviour
     public GameObject DEBUG_achievementPrefab;
 
     private ArrayList _debugAchievementsTableForShow = new ArrayList();
-    private System.Action _actionForInvoke;
     private float maxMusicVolume;
     private AudioClip tempAudioClip;
     private GameObject _tempAchievement;
@@ -229,7 +228,8 @@ public class InitGame : MonoBehaviour
         }
         else
         {
-
+            // A fade stopped above may have left the volume lowered, so it is set back first.
+            musicAS.volume = maxMusicVolume;
             ChangeMusic();
         }
     }
@@ -535,15 +535,15 @@ public class InitGame : MonoBehaviour
     //perform after delay
     public void InvokeCall(System.Action pAction, float pDelay)
     {
-        // Holds a single pending action; a second call before the delay ends replaces the first
-        // action, and both delays then run it.
-        _actionForInvoke = pAction;
-        Invoke("_InvokeCallFunc", pDelay);
+        // Each call waits on its own, so a second call before the first delay ends keeps both
+        // actions, each run once after its own delay.
+        StartCoroutine(_InvokeCallFunc(pAction, pDelay));
     }
 
-    private void _InvokeCallFunc()
+    private IEnumerator _InvokeCallFunc(System.Action pAction, float pDelay)
     {
-        _actionForInvoke();
+        yield return new WaitForSeconds(pDelay);
+        pAction();
     }
 
     public void PlayCommonLevelMusic()

@@ -202,6 +202,24 @@ public class MainMenuTests : GameTest
         Assert.Empty(EngineLoop.Errors);
     }
 
+    [Fact]
+    public void MenuMusicStartedWhileTheSelectorsFadeRunsPlaysAtFullVolume()
+    {
+        Press("MainMenu", "EliminatorButtonPressed");
+        Wait(2);
+        Press("EliminatorSelector", "LevelButtonPressed", "1");
+        Wait(3);
+        Press("pauseButton", "PausePressed");
+        Wait(1);
+        Press("PauseMenu(Clone)", "BackToLevelSelector");
+        Wait(0.5f); // the selector fades the level music out towards the menu's
+        Press("EliminatorSelector", "BackButtonPressed");
+        Wait(3);
+        Assert.Equal("_mainMenu", Scene());
+        Assert.Equal("mainMenuMusic", InitGame.Instance.musicAS.clip.name);
+        Assert.Equal(1f, InitGame.Instance.musicAS.volume);
+    }
+
     private static void DebugPresses(int count)
     {
         for (int i = 0; i < count; i++) Press("MainMenu", "pressDebugEnablerHandler");
