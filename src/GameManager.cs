@@ -144,9 +144,9 @@ public class GameManager {
 		Debug.Log("Memory size: " + SystemInfo.systemMemorySize);
 		Debug.Log("total memory before load load big resources: " + GC.GetTotalMemory(true));
 
-		// Devices limited to 2048 textures, or with both screen sides under 960, skip the HD
-		// atlas.
-		if (SystemInfo.maxTextureSize == 2048 || (Screen.width < 960f && Screen.height < 960f)) {
+		// Devices limited to textures of 2048 or less, or with both screen sides under 960, skip
+		// the HD atlas.
+		if (SystemInfo.maxTextureSize <= 2048 || (Screen.width < 960f && Screen.height < 960f)) {
 			Instance.isLowDevice = true;
 		} else {
 			Instance.isLowDevice = false;
@@ -1039,7 +1039,7 @@ public class GameManager {
 		if (InitGame.Instance) {
 			InitGame.Instance.InvokeCall(_LoadLevelSelector, 0.1f);
 		} else {	//because method can be invoke only from enabled objects
-			_LoadLevelSelector();
+			SceneManager.LoadScene("_levelSelector");
 		}
 	}
 	
