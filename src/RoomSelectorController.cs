@@ -168,6 +168,9 @@ public class RoomSelectorController : MonoBehaviour
         Image __roomImage = __room.GetComponent<Image>();
 
         Sprite __roomSprite = __room.GetComponent<RoomPictureHolder>().openedSprite;
+        // Set back first: a pack shown closed may have opened since (the cloud notification runs
+        // this again).
+        __roomImage.color = Color.white;
 
         if (__roomState == RoomState.CLOSED)
         {
@@ -289,7 +292,7 @@ public class RoomSelectorController : MonoBehaviour
         needShiftToNextRoom = false;
 
         Analytics.CustomEvent("Play Boss Video", new System.Collections.Generic.Dictionary<string, object> {
-            { "boss", PlayerPrefs.GetInt("currentRoom") }
+            { "boss", _scrollSnapRect.GetCurrentRoom() }
         });
 
         InitGame.Instance.FadeInFadeOutAndLoadScene("_videoBoss", null);
