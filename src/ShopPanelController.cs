@@ -84,9 +84,9 @@ public class ShopPanelController : PanelBase {
 		this._SetPrices();
 		this._ValidateSolds();
 
-		this._UpdateCounter(null);
-
 		this._bombsCount = PlayerPrefs.GetInt("SYSTEM_ORAND_ARRAY_KEY");
+
+		this._UpdateCounter(null);
 
 		addBombsSmallPack.text = "+" + 100.ToString();
 		addBombsBigPack.text = "+" + 300.ToString();
@@ -202,8 +202,6 @@ public class ShopPanelController : PanelBase {
 		Debug.Log(bombCountLabel.text);
 		if (new_bombs_count > this._bombsCount)
 		{
-			this._bombsCount = new_bombs_count;
-			
 			Vector3	scale = bombCountLabel.rectTransform.localScale;
 			scale.x = scaleForUpdateBomb;
 			scale.y = scaleForUpdateBomb;
@@ -211,6 +209,7 @@ public class ShopPanelController : PanelBase {
 			bombCountLabel.rectTransform.localScale = scale * this._oldScaleOfDombCountLabel;
 			iTween.ScaleTo(bombCountLabel.gameObject, iTween.Hash("name", "scaleToLabel", "scale", new Vector3(this._oldScaleOfDombCountLabel,this._oldScaleOfDombCountLabel,this._oldScaleOfDombCountLabel), "time", 1, "ignoretimescale", true));
 		}
+		this._bombsCount = new_bombs_count;
 		
 		if (PlayerPrefs.GetInt("CAN_WATCH_REWARDED_VIDEO_KEY") == 1)
 		{
@@ -404,7 +403,7 @@ public class ShopPanelController : PanelBase {
 		smallPackButton.enabled = true;
 		bigPackButton.enabled = true;
 		unlimitedBombsButton.enabled = true;
-		adsRemovingButton.enabled = true;
+		adsRemovingButton.enabled = PlayerPrefs.GetInt ("HAS_ERROR_REMOVING_KEY") != 1;
 		this.smallPackPriceText.text = Purchaser.purchaserObject.smallPackPrice;
 		this.smallPackButtonImage.color = Constants.ENABLED_COLOR;
 		this.bigPackPriceText.text = Purchaser.purchaserObject.bigPackPrice;
