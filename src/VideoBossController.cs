@@ -51,6 +51,12 @@ public class VideoBossController : MonoBehaviour {
 
     public void StopVideo()
     {
+        // escaping keeps a second stop (the button, Escape or the clip's end) from starting the
+        // scene load again.
+        if (escaping) {
+            return;
+        }
+        escaping = true;
         // Menu music resumes only when the video was not opened from a level.
         if(!fromLevel) {
             InitGame.Instance.PlayMenuMusicAfterPause (0.1f);
@@ -71,10 +77,10 @@ public class VideoBossController : MonoBehaviour {
     // Update is called once per frame
     void Update () {
 
-        // escaping keeps repeated Escape presses from starting the scene load again.
+        // escaping, set by StopVideo, keeps repeated Escape presses from starting the scene load
+        // again.
         if(Input.GetKeyDown(KeyCode.Escape) && !escaping) {
             InitGame.Instance.PlayUISound (UISoundType.ButtonClick);  
-            escaping = true;
             StopVideo ();
         }
 
