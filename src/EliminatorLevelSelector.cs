@@ -121,12 +121,11 @@ public class EliminatorLevelSelector : MonoBehaviour
 
     public void LevelButtonPressed(GameObject pLevelButton)
     {
-        // Presses are ignored during the short delay after opening, or once a level has started,
-        // but only while the pages are still scrolling.
-        if (_levelStarted || !_canEnterALevel)
+        // Presses are ignored during the short delay after opening, once a level has started, and
+        // while the pages are still scrolling.
+        if (_levelStarted || !_canEnterALevel || !_scrollSnapRect.IsNotMoving())
         {            
-            if (!_scrollSnapRect.IsNotMoving())            
-                return;            
+            return;            
         }
 
         Debug.Log("level eliminator " + pLevelButton.name + " pressed");
