@@ -87,7 +87,7 @@ public static class BreakParts
         go.AddComponent<MovieClipProp>();
         B.Renderer("brickWall", go.transform);
         go.AddComponent<DestroyingBrickWallController>().brickWallAS = B.Audio(go, "brickWall");
-        Pieces(go.transform, "wallPiece");
+        LevelParts.Pieces(go.transform, "wallPiece");
     }
 
     /// <summary>A kinematic glass shelf (tag Glass) with its crack clip, pieces and sounds.</summary>
@@ -103,22 +103,7 @@ public static class BreakParts
         glass.audioSource = B.Audio(go);
         glass.crackSounds = new[] { B.Clip("glassCrack") };
         glass.breakSounds = new[] { B.Clip("glassBreak") };
-        Pieces(go.transform, "glassPiece");
-    }
-
-    /// <summary>Three pieces (layer PieceLayer) under a "pieces" child, as a breaking object holds them.</summary>
-    private static void Pieces(Transform parent, string name)
-    {
-        Transform pieces = B.Go("pieces", parent).transform;
-        for (int i = 0; i < 3; i++)
-        {
-            GameObject piece = B.Go(name, pieces);
-            piece.layer = LayerMask.NameToLayer("PieceLayer");
-            piece.AddComponent<Rigidbody2D>();
-            piece.AddComponent<MovieClipProp>();
-            B.Renderer(name, piece.transform);
-            piece.AddComponent<PieceController>();
-        }
+        LevelParts.Pieces(go.transform, "glassPiece");
     }
 
     /// <summary>A kinematic block with a trigger box and its sprite.</summary>

@@ -47,7 +47,7 @@ public static class KillParts
         Crate(new Vector3(-2.5f, 3f, 0f));
     }
 
-    /// <summary>A kinematic crate (tag MonstersBox) with two pieces and four places for the monster prefab.</summary>
+    /// <summary>A kinematic crate (tag MonstersBox) with three pieces and four places for the monster prefab.</summary>
     private static void Crate(Vector3 position)
     {
         GameObject go = B.Go("crate");
@@ -60,16 +60,7 @@ public static class KillParts
         box.storedIsKinematicOption = true;
         box.monsterBoxImage = B.Renderer("crate", go.transform);
         box.crackSound = B.Audio(go, "crack");
-        Transform pieces = B.Go("pieces", go.transform).transform;
-        for (int i = 0; i < 2; i++)
-        {
-            GameObject piece = B.Go("cratePiece", pieces);
-            piece.layer = LayerMask.NameToLayer("PieceLayer");
-            piece.AddComponent<Rigidbody2D>();
-            piece.AddComponent<MovieClipProp>();
-            B.Renderer("cratePiece", piece.transform);
-            piece.AddComponent<PieceController>();
-        }
+        LevelParts.Pieces(go.transform, "cratePiece");
         Transform places = B.Go("mnstrs", go.transform).transform;
         for (int i = 0; i < 4; i++) B.Go("monsterCrate", places);
         MonstrController m = LevelParts.Monster("monsterCrate", Vector3.zero, B.Prefab("crateMonsters").transform);

@@ -155,6 +155,21 @@ public static class LevelParts
         return p;
     }
 
+    /// <summary>Three pieces (layer PieceLayer) under a "pieces" child, as a breaking object holds them.</summary>
+    public static void Pieces(Transform parent, string name)
+    {
+        Transform pieces = B.Go("pieces", parent).transform;
+        for (int i = 0; i < 3; i++)
+        {
+            GameObject piece = B.Go(name, pieces);
+            piece.layer = LayerMask.NameToLayer("PieceLayer");
+            piece.AddComponent<Rigidbody2D>();
+            piece.AddComponent<MovieClipProp>();
+            B.Renderer(name, piece.transform);
+            piece.AddComponent<PieceController>();
+        }
+    }
+
     /// <summary>Adds the clip's component to a root and its main child (named as the clip file) with the animation controller.</summary>
     /// <summary>A press at that point, its head moving by distance, with its sounds.</summary>
     public static PressController Press(Vector3 at, float distance)

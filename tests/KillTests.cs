@@ -82,11 +82,11 @@ public class KillTests : GameTest
         Wait(3);
         GameObject crate = Find("crate");
         B.Go("plank", crate.transform.Find("mnstrs"));
-        // Its first Update, with one of its two pieces set up, finds it below the level.
+        // Its first Update, with one of its three pieces set up, finds it below the level.
         GameObject box = Object.Instantiate(crate);
         box.transform.position = new Vector3(0f, -25f, 0f);
         EngineLoop.Frame();
-        Assert.Equal(2, Object.FindObjectsOfType<PieceController>().Count(p => p.name == "cratePiece" && p.transform.parent == null));
+        Assert.Equal(3, Object.FindObjectsOfType<PieceController>().Count(p => p.name == "cratePiece" && p.transform.parent == null));
         Assert.Equal(4, Object.FindObjectsOfType<MonstrController>().Count(m => m.name == "monsterCrate(Clone)" && m.transform.parent == null));
         Wait(1);
         Assert.Empty(EngineLoop.Errors);
