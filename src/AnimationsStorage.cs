@@ -81,14 +81,14 @@ public class AnimationsStorage {
         for (int i = 0; i < 10; i++) {
             Sprite[] __sprites = Resources.LoadAll<Sprite>(__nameAsset + "-" + i);
             if (__sprites != null && __sprites.Length > 0) {
-                foreach (var sss in __sprites) {
-                    string nameGroup = GetNameGroupSprite(sss.name);
+                foreach (var sprite in __sprites) {
+                    string nameGroup = GetNameGroupSprite(sprite.name);
                     if (groupedSprites.ContainsKey(nameGroup)) {
-                        groupedSprites[nameGroup][sss.name] = sss;
+                        groupedSprites[nameGroup][sprite.name] = sprite;
                     } else {
-                        Dictionary<string, Sprite> _temp = new Dictionary<string, Sprite>();
-                        _temp[sss.name] = sss;
-                        groupedSprites.Add(nameGroup, _temp);
+                        Dictionary<string, Sprite> _newGroup = new Dictionary<string, Sprite>();
+                        _newGroup[sprite.name] = sprite;
+                        groupedSprites.Add(nameGroup, _newGroup);
 
                     }
                 }
@@ -102,8 +102,8 @@ public class AnimationsStorage {
     /// This is a prefix match, so "explode" also matches any longer name that begins with it.
     /// </summary>
     public static bool CheckIfFastSprite(string pName) {
-        foreach (string al in listOfFastSprites) {
-            if (pName.StartsWith(al)) {
+        foreach (string prefix in listOfFastSprites) {
+            if (pName.StartsWith(prefix)) {
                 return true;
             }
         }
@@ -161,56 +161,56 @@ public class AnimationsStorage {
 
         _tempMovieClip._sequences = new Dictionary<string, SequenceData>();
 
-        string[] _temp = animationString.Split('@');
+        string[] _sequenceTexts = animationString.Split('@');
 
-        foreach (string oneSequence in _temp) {
+        foreach (string oneSequence in _sequenceTexts) {
             // Skips the empty piece created by a leading or trailing '@'.
             if (oneSequence == string.Empty) {
                 continue;
             }
-            string[] _temp1 = oneSequence.Split('*');
+            string[] _sequenceFields = oneSequence.Split('*');
             SequenceData _tempSequence = new SequenceData();
-            _tempSequence._frames = new FrameData[Convert.ToInt32(_temp1[1])];
+            _tempSequence._frames = new FrameData[Convert.ToInt32(_sequenceFields[1])];
             int frameCount = 0;
-            int __q = 0;
+            int __skippedHeaderFields = 0;
 
 
-            foreach (string oneFrame in _temp1) {
-                if (__q == 0 || __q == 1) {
-                    __q++;
+            foreach (string oneFrame in _sequenceFields) {
+                if (__skippedHeaderFields == 0 || __skippedHeaderFields == 1) {
+                    __skippedHeaderFields++;
                     continue;
                 }
-                string[] _temp2 = oneFrame.Split('#');
+                string[] _frameFields = oneFrame.Split('#');
                 FrameData _tempFrame = new FrameData();
-                _tempFrame._parts = new PartData[Convert.ToInt32(_temp2[0])];
+                _tempFrame._parts = new PartData[Convert.ToInt32(_frameFields[0])];
                 short partCount = 0;
-                int w = 0;
-                foreach (string onePart in _temp2) {
-                    if (w == 0) {
-                        w++;
+                int skippedCountField = 0;
+                foreach (string onePart in _frameFields) {
+                    if (skippedCountField == 0) {
+                        skippedCountField++;
                         continue;
                     }
                     PartData _tempPart = new PartData();
-                    string[] _temp3 = onePart.Split('$');
+                    string[] _partFields = onePart.Split('$');
 
 
 
-                    _tempPart._name = Convert.ToInt16(_temp3[0]);
+                    _tempPart._name = Convert.ToInt16(_partFields[0]);
 
                     // A part with more than two fields is read as full transform data. Note that
                     // alpha is field 4 and rotation is field 3.
-                    if (_temp3.Length > 2) {
+                    if (_partFields.Length > 2) {
                         _tempPart._s = false;
                         // The data is written with dot decimals, so it is read in the invariant
                         // culture whatever the device's locale.
-                        _tempPart._x = (float)Convert.ToDouble(_temp3[1], CultureInfo.InvariantCulture);
-                        _tempPart._y = (float)Convert.ToDouble(_temp3[2], CultureInfo.InvariantCulture);
+                        _tempPart._x = (float)Convert.ToDouble(_partFields[1], CultureInfo.InvariantCulture);
+                        _tempPart._y = (float)Convert.ToDouble(_partFields[2], CultureInfo.InvariantCulture);
 
-                        _tempPart._scaleX = (float)Convert.ToDouble(_temp3[5], CultureInfo.InvariantCulture);
-                        _tempPart._scaleY = (float)Convert.ToDouble(_temp3[6], CultureInfo.InvariantCulture);
+                        _tempPart._scaleX = (float)Convert.ToDouble(_partFields[5], CultureInfo.InvariantCulture);
+                        _tempPart._scaleY = (float)Convert.ToDouble(_partFields[6], CultureInfo.InvariantCulture);
 
-                        _tempPart._alpha = (float)Convert.ToDouble(_temp3[4], CultureInfo.InvariantCulture);
-                        _tempPart._rotation = Convert.ToInt16(_temp3[3]);
+                        _tempPart._alpha = (float)Convert.ToDouble(_partFields[4], CultureInfo.InvariantCulture);
+                        _tempPart._rotation = Convert.ToInt16(_partFields[3]);
                     } else {
                         _tempPart._s = true;
                     }
@@ -225,7 +225,7 @@ public class AnimationsStorage {
                 frameCount++;
             }
             // A duplicate sequence name within one clip throws on Add.
-            _tempMovieClip._sequences.Add(new string(_temp1[0].ToCharArray()), _tempSequence);
+            _tempMovieClip._sequences.Add(new string(_sequenceFields[0].ToCharArray()), _tempSequence);
         }
         _movieClips.Add(nameMovieClip, _tempMovieClip);
     }
