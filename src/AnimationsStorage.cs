@@ -133,11 +133,9 @@ public class AnimationsStorage {
         }
 
         TextAsset textAsset = Resources.Load<TextAsset>("movieClips/" + __nameAsset);
-        string animationString = textAsset.text;
 
-        InitAnimationFromString(animationString, __nameAsset);
+        InitAnimationFromString(textAsset.text, __nameAsset);
 
-        animationString = null;
         Resources.UnloadAsset(textAsset);
         // Forces a collection to free the raw text right after parsing, at the cost of a pause.
         System.GC.Collect();
@@ -225,7 +223,7 @@ public class AnimationsStorage {
                 frameCount++;
             }
             // A duplicate sequence name within one clip throws on Add.
-            _tempMovieClip._sequences.Add(new string(_sequenceFields[0].ToCharArray()), _tempSequence);
+            _tempMovieClip._sequences.Add(_sequenceFields[0], _tempSequence);
         }
         _movieClips.Add(nameMovieClip, _tempMovieClip);
     }
