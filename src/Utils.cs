@@ -34,7 +34,7 @@ public class Utils
             string levelKey = "e" + i;
             if (!PlayerPrefs.HasKey(levelKey)) break;
 
-            if (PlayerPrefs.GetInt(levelKey) == 5) medalCount++;
+            if (PlayerPrefs.GetInt(levelKey) == (int)LevelState.PASSED_4) medalCount++;
 
             i++;
         }
@@ -91,7 +91,7 @@ public class Utils
         // Example: at 16:9 (1.778) this gives 4.61. At 4:3 (1.333) it gives about 6.147. The clamp
         // holds wider and narrower screens at the ends of that range.
         float s = 8.195556f / ((float)Screen.width / (float)Screen.height);
-        return Mathf.Clamp(s, 4.61f, 6.15f);
+        return Mathf.Clamp(s, Constants.MIN_FOR_CAMERA, Constants.MAX_FOR_CAMERA);
     }
 
     public static bool IsNeedToScaleBackgrounds()
