@@ -53,8 +53,7 @@ public class Utils
 
         appLanguage = filename;
 
-        TextAsset textAsset = new TextAsset();
-        textAsset = (TextAsset)Resources.Load("localization/" + filename, typeof(TextAsset));
+        TextAsset textAsset = (TextAsset)Resources.Load("localization/" + filename, typeof(TextAsset));
 
         XmlDocument xmldoc = new XmlDocument();
         xmldoc.LoadXml(textAsset.text);
