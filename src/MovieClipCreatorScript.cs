@@ -105,7 +105,7 @@ public class MovieClipCreatorScript : MonoBehaviour
                         string tNameWithPath = tParent.name + "_" + t.name;
                         var ttempSR = t.GetComponent<SpriteRenderer>();
                         foreach(var k in spritesCollection){
-                            if(k.name == tNameWithPath || k.name == (tNameWithPath + "_bloodPart").ToString()){
+                            if(k.name == tNameWithPath || k.name == tNameWithPath + "_bloodPart"){
                                 ttempSR.sprite = k; 
                             }  
                         }
@@ -145,7 +145,7 @@ public class MovieClipCreatorScript : MonoBehaviour
 
             goMovieClip.AddComponent<AnimationMovieClipController>();
 
-            MovieClipProp movieClipProp = goRootMC.AddComponent<MovieClipProp>();
+            goRootMC.AddComponent<MovieClipProp>();
             MovieClipCreatorScript movieClipCreator = goRootMC.AddComponent<MovieClipCreatorScript>();
 
             movieClipCreator.GetComponent<MovieClipProp>().spritesAtlas = this.GetComponent<MovieClipProp>().spritesAtlas;
@@ -169,7 +169,7 @@ public class MovieClipCreatorScript : MonoBehaviour
                 GameObject goStaticMC = new GameObject();
                 goStaticMC.name = tempStr;
 
-                MovieClipProp movieClipProp = goStaticMC.AddComponent<MovieClipProp>();
+                goStaticMC.AddComponent<MovieClipProp>();
                 MovieClipCreatorScript movieClipCreator = goStaticMC.AddComponent<MovieClipCreatorScript>();
 
                 movieClipCreator.GetComponent<MovieClipProp>().spritesAtlas = this.GetComponent<MovieClipProp>().spritesAtlas;
@@ -183,7 +183,7 @@ public class MovieClipCreatorScript : MonoBehaviour
                 SpriteRenderer sr = goStaticSprite.AddComponent<SpriteRenderer>();
                 sr.sprite = FindInSprites(t);
 
-                var statMC = goStaticMC.AddComponent<StaticMovieClip>();
+                goStaticMC.AddComponent<StaticMovieClip>();
             }
         }
     }
@@ -244,8 +244,7 @@ public class MovieClipCreatorScript : MonoBehaviour
         if(GetComponent<StaticMovieClip>()){
             foreach(Transform child in this.transform){
                 if(this.gameObject.name.Contains(child.name)){
-                    GameObject tempChild1 = child.gameObject;
-                    tempChild1.GetComponent<SpriteRenderer>().sortingLayerName = layer.ToString();
+                    child.GetComponent<SpriteRenderer>().sortingLayerName = layer.ToString();
                     break;
                 }
             }
@@ -253,8 +252,7 @@ public class MovieClipCreatorScript : MonoBehaviour
             foreach(Transform child in this.transform){
                 if(this.gameObject.name.Contains(child.name)){
                     foreach(Transform childofChild in child){
-                        GameObject tempChild2 = childofChild.gameObject;
-                        tempChild2.GetComponent<SpriteRenderer>().sortingLayerName = layer.ToString();
+                        childofChild.GetComponent<SpriteRenderer>().sortingLayerName = layer.ToString();
                     }
                     break;
                 }
