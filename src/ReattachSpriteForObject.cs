@@ -102,10 +102,10 @@ public class ReattachSpriteForObject : MonoBehaviour {
 		GameObject[] __go = SceneManager.GetActiveScene().GetRootGameObjects ();
 		foreach (var go in __go)
 		{
-			var __spritesInChildren = go.GetComponentsInChildren<ReattachSpriteForObject>();
-			foreach(ReattachSpriteForObject sr in __spritesInChildren)
+			var __reattachersInChildren = go.GetComponentsInChildren<ReattachSpriteForObject>();
+			foreach(ReattachSpriteForObject reattacher in __reattachersInChildren)
 			{
-				sr.FixSprite();
+				reattacher.FixSprite();
 			}
 		}
 	}
@@ -125,14 +125,14 @@ public class ReattachSpriteForObject : MonoBehaviour {
 		GameObject[] __go = SceneManager.GetActiveScene().GetRootGameObjects ();
 		foreach (var go in __go)
 		{
-			var __spritesInChildren = go.GetComponentsInChildren<Transform>();
-			foreach(Transform sr in __spritesInChildren)
+			var __transformsInChildren = go.GetComponentsInChildren<Transform>();
+			foreach(Transform child in __transformsInChildren)
 			{
-				if(sr.gameObject.GetComponent<SpriteRenderer>() && sr.gameObject.GetComponent<SpriteRenderer>().sprite && sr.gameObject.GetComponent<SpriteRenderer>().sprite.name.Contains("4096")) {
-					Debug.Log( "some 4096 in: " + sr.name);
+				if(child.gameObject.GetComponent<SpriteRenderer>() && child.gameObject.GetComponent<SpriteRenderer>().sprite && child.gameObject.GetComponent<SpriteRenderer>().sprite.name.Contains("4096")) {
+					Debug.Log( "some 4096 in: " + child.name);
 				}
-				if(sr.gameObject.GetComponent<SpriteRenderer>() && !sr.gameObject.GetComponent<SpriteRenderer>().sprite) {
-					Debug.Log( "no sprite: " + sr.name);
+				if(child.gameObject.GetComponent<SpriteRenderer>() && !child.gameObject.GetComponent<SpriteRenderer>().sprite) {
+					Debug.Log( "no sprite: " + child.name);
 				}
 			}
 		}
