@@ -18,7 +18,7 @@ public class TutorialHandController : MovieClipBase {
     public float tapRadius = 1f;
     private float alphaSpeed = 0.1f;
 
-    private bool _isExposed2 = false;
+    private bool _isExposePending = false;
 
     private SpriteRenderer _firstAnimationChild;
     private Action actionAfterAlphaChanging;
@@ -53,8 +53,8 @@ public class TutorialHandController : MovieClipBase {
     private void StopAndStartNextAnimation() {
         // A pending expose waits for the current touch cycle to end, so the hand never fades out
         // mid-animation.
-        if(_isExposed2) { 
-            _isExposed2 = false;
+        if(_isExposePending) { 
+            _isExposePending = false;
             Expose();
         } else {
             // An idle 0.8 second gap between touch loops; a tap cancels it by this method name.
@@ -73,7 +73,7 @@ public class TutorialHandController : MovieClipBase {
 
         // With alphaSpeed 0.1 a fade takes about ten frames (0 to 1); only the first child's alpha
         // decides when it ends, so all children must start at the same alpha.
-        while (checkCase()) {
+        while (isFadeUnfinished()) {
             int _childCount = GetMainChild ().childCount;
 
             for (int x = 0 ; x < _childCount ; x++ ) {
@@ -91,7 +91,7 @@ public class TutorialHandController : MovieClipBase {
         _animation.UseAlphaChangingInAnimation (true);
     }
 
-    private bool checkCase() {
+    private bool isFadeUnfinished() {
         if (alphaSpeed > 0f) {
             return _firstAnimationChild.color.a < 1f;
         } else {
@@ -103,19 +103,19 @@ public class TutorialHandController : MovieClipBase {
 
     public void BrickOfEliminatorHandExposed() {
 
-        // Both _isExposed and _isExposed2 are set once; the guard keeps the controller from being
+        // Both _isExposed and _isExposePending are set once; the guard keeps the controller from being
         // notified twice.
         if ( _isExposed == true ) return;
         _isExposed = true;
         _handsControllerScript.EliminatorHandExposed ();
-        _isExposed2 = true;
+        _isExposePending = true;
     }
 
 
     private void Expose() {
         // Stops a fade-in still running so two fades never alter alpha at once.
         StopAllCoroutines ();
-        // A negative speed turns the same coroutine into a fade-out, and checkCase then waits for
+        // A negative speed turns the same coroutine into a fade-out, and isFadeUnfinished then waits for
         // alpha to reach 0.
         alphaSpeed = - Mathf.Abs (alphaSpeed);
 
@@ -139,7 +139,7 @@ public class TutorialHandController : MovieClipBase {
 
         _handsControllerScript.CurrentHandExposed (__pos, pointForVisualTap.position);
 
-        _isExposed2 = true;
+        _isExposePending = true;
 
         // If the animation is idle between loops, no end callback will come, so the expose starts
         // at once.
@@ -153,8 +153,8 @@ public class TutorialHandController : MovieClipBase {
 
         // Squared distance on x and y only, compared with the squared radius to avoid a square
         // root; z is ignored.
-        float _distance = Mathf.Pow(__pos.x - pointForTap.position.x,2)+ Mathf.Pow(__pos.y - pointForTap.position.y,2);
-        return (_distance < tapRadius * tapRadius);
+        float _sqrDistance = Mathf.Pow(__pos.x - pointForTap.position.x,2)+ Mathf.Pow(__pos.y - pointForTap.position.y,2);
+        return (_sqrDistance < tapRadius * tapRadius);
     }
 
     private void Update() {
