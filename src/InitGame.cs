@@ -261,7 +261,7 @@ public class InitGame : MonoBehaviour
         {
             string pName = ((DebugAchievementData)_debugAchievementsTableForShow[0]).name;
             string pDesc = ((DebugAchievementData)_debugAchievementsTableForShow[0]).desc;
-            _tempAchievement = Instantiate(DEBUG_achievementPrefab) as GameObject;
+            _tempAchievement = Instantiate(DEBUG_achievementPrefab);
             AchievementDebugController achievementDebugController = _tempAchievement.GetComponent<AchievementDebugController>();
             achievementDebugController.nameAchievement.text = pName;
             achievementDebugController.descriptionAchievement.text = pDesc;

@@ -145,7 +145,7 @@ public class MainMenuController : MonoBehaviour
     {
         // The new box owns itself and destroys itself on close; only the controller reference is
         // cleared here.
-        messageBoxAboutFreeBombs = Instantiate(messageBoxAboutFreeBombsPrefab) as GameObject;
+        messageBoxAboutFreeBombs = Instantiate(messageBoxAboutFreeBombsPrefab);
         messageBoxAboutFreeBombsCotroller = messageBoxAboutFreeBombs.GetComponent<MessageBoxController>();
         messageBoxAboutFreeBombsCotroller.SetText(Utils.GetLocalizedString("_loc_freeBombsAddedText1").text + " " + GameManager.Instance.bombWasAdded.ToString() + " " + Utils.GetLocalizedString("_loc_freeBombsAddedText2").text);
         messageBoxAboutFreeBombsCotroller.actionByClose = CloseMessageBoxAboutFreeBombHandler;
@@ -280,7 +280,7 @@ public class MainMenuController : MonoBehaviour
 		uiOverManuPresent = true;
 
 		InitGame.Instance.PlayUISound(UISoundType.ButtonClick);
-        _optionsPanel = Instantiate(OptionsPrefab) as GameObject;
+        _optionsPanel = Instantiate(OptionsPrefab);
 
         Analytics.CustomEvent("Options");
 		
@@ -329,7 +329,7 @@ public class MainMenuController : MonoBehaviour
 		uiOverManuPresent = true;
 
 		InitGame.Instance.PlayUISound(UISoundType.ButtonClick);
-        _shopPanel = Instantiate(ShopPrefab) as GameObject;
+        _shopPanel = Instantiate(ShopPrefab);
 
         Analytics.CustomEvent("Shop");
 		
@@ -389,7 +389,7 @@ public class MainMenuController : MonoBehaviour
 	void _OpenInfoPanelAfterFade()
 	{
         // Created behind the fade so it appears when the screen reopens.
-        _infoPanel = Instantiate(InfoPanel) as GameObject;
+        _infoPanel = Instantiate(InfoPanel);
         InitGame.Instance.loadingScreenController.FadeOpen(null);
 	}
 
@@ -516,7 +516,7 @@ public class MainMenuController : MonoBehaviour
     {
         InitGame.Instance.PlayUISound(UISoundType.ButtonClick);
 
-        _closeGamePanel = Instantiate(CloseGamePanelPrefab) as GameObject;
+        _closeGamePanel = Instantiate(CloseGamePanelPrefab);
         _closeGamePanel.GetComponent<QuitGameMessage>()._mainMenuController = this;
     }
 

@@ -157,10 +157,10 @@ public class ShopPanelController : PanelBase {
 		
 		if (Utils.ObjectIndexInArray (languagesForSmallMessage, Utils.appLanguage) >= 0)
 		{
-			b = GameObject.Instantiate (messageBoxSmallPrefab) as GameObject;
+			b = GameObject.Instantiate (messageBoxSmallPrefab);
 		} else {
 			
-			b = GameObject.Instantiate (messageBoxPrefab) as GameObject;
+			b = GameObject.Instantiate (messageBoxPrefab);
 		}
         _messageAboutShopController = b.GetComponent<MessageBoxController>();
         _messageAboutShopController.actionByClose = _CloseMessageBox;
@@ -275,10 +275,10 @@ public class ShopPanelController : PanelBase {
         
         if (Utils.ObjectIndexInArray (languagesForSmallMessage, Utils.appLanguage) >= 0)
         {
-            b = GameObject.Instantiate (messageBox2SmallPrefab) as GameObject;
+            b = GameObject.Instantiate (messageBox2SmallPrefab);
         } else {
             
-            b = GameObject.Instantiate (messageBox2Prefab) as GameObject;
+            b = GameObject.Instantiate (messageBox2Prefab);
         }
         _messageAboutShopController = b.GetComponent<MessageBoxController>();
         _messageAboutShopController.actionByClose = _CloseMessageBox2;
