@@ -31,7 +31,7 @@ public class EliminatorLevelSelector : MonoBehaviour
 	{
         // Level 1 is always unlocked the first time the screen is shown.
         if (!PlayerPrefs.HasKey("e1"))
-            PlayerPrefs.SetInt("e1", 1);
+            PlayerPrefs.SetInt("e1", (int)LevelState.OPENED);
         InitButtonsHandler(null);
 
 		if (_firstOpened == -1)
@@ -93,7 +93,7 @@ public class EliminatorLevelSelector : MonoBehaviour
                     var num = o.name;
                     var key = "e" + num;
                     if (!PlayerPrefs.HasKey(key))
-                        PlayerPrefs.SetInt(key, 0);
+                        PlayerPrefs.SetInt(key, (int)LevelState.CLOSED);
                     var state = (LevelState)PlayerPrefs.GetInt("e" + num);
                     o.GetComponent<LevelButtonController>().SetLevelButton(0, Convert.ToInt16(num), state, true);
                     if (state == LevelState.OPENED)

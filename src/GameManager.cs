@@ -1138,15 +1138,15 @@ public class GameManager {
 			// room. StartNextLevel goes to the boss scene past 20.
 			if (PlayerPrefs.GetInt("currentLevelKey") == 20) {
 				string _r = "room_" + _levelRoomNum;
-				PlayerPrefs.SetInt(_r, 2);
-				instance.deviceDataSaves[_r] = 2;
+				PlayerPrefs.SetInt(_r, (int)RoomState.PASSED);
+				instance.deviceDataSaves[_r] = (int)RoomState.PASSED;
 
 				string k = "room_" + (_levelRoomNum + 1);
 				
 				//open next
-				if (PlayerPrefs.GetInt(k) == 0 || !PlayerPrefs.HasKey(k)) {
-					PlayerPrefs.SetInt(k, 1);
-					instance.deviceDataSaves[k] = 1;
+				if (PlayerPrefs.GetInt(k) == (int)RoomState.CLOSED || !PlayerPrefs.HasKey(k)) {
+					PlayerPrefs.SetInt(k, (int)RoomState.OPENED);
+					instance.deviceDataSaves[k] = (int)RoomState.OPENED;
 				}
             
                 PlayerPrefs.SetInt("ADS_FLAG_1_KEY", 1);
@@ -1155,9 +1155,9 @@ public class GameManager {
 				//open next
 				string _l = "c" + _levelRoomNum + "-" + (PlayerPrefs.GetInt("currentLevelKey") + 1);
 
-				if (PlayerPrefs.GetInt(_l) == 0 || !PlayerPrefs.HasKey(_l)) {
-					PlayerPrefs.SetInt(_l, 1);
-					instance.deviceDataSaves[_l] = 1;
+				if (PlayerPrefs.GetInt(_l) == (int)LevelState.NOT_OPENED || !PlayerPrefs.HasKey(_l)) {
+					PlayerPrefs.SetInt(_l, (int)LevelState.OPENED);
+					instance.deviceDataSaves[_l] = (int)LevelState.OPENED;
 				}
 			}
 

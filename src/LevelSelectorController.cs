@@ -92,7 +92,7 @@ public class LevelSelectorController : MonoBehaviour
 		{
 			string key = "c" + _currentRoom + "-" + o.name;
 			
-			if(!PlayerPrefs.HasKey(key)) PlayerPrefs.SetInt(key,0);
+			if(!PlayerPrefs.HasKey(key)) PlayerPrefs.SetInt(key,(int)LevelState.LEVEL_STATE_CLOSED);
 			
 			// Button object names must be plain level numbers; Convert.ToInt16 throws on any other
 			// name.
