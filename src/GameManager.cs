@@ -713,8 +713,7 @@ public class GameManager {
 
 	#region Info Page
 	private void _PrepareInfoPage() {
-		TextAsset _textAsset = new TextAsset();
-		_textAsset = (TextAsset) Resources.Load("infoText", typeof(TextAsset));
+		TextAsset _textAsset = (TextAsset) Resources.Load("infoText", typeof(TextAsset));
 
 		XmlDocument _infoXMLDoc = new XmlDocument();
 		_infoXMLDoc.LoadXml(_textAsset.text);
@@ -1210,7 +1209,7 @@ public class GameManager {
 			}
 			
 			//open next			
-			string _e = ("e" + (_currentLevelEliminatorNumber + 1)).ToString();
+			string _e = "e" + (_currentLevelEliminatorNumber + 1);
 			LevelState _curState = (LevelState)PlayerPrefs.GetInt(_e);
 			
 			// The next eliminator level is opened only if it is absent or NOT_OPENED.
