@@ -146,7 +146,7 @@ public class GameManager {
 
 		// Devices limited to textures of 2048 or less, or with both screen sides under 960, skip
 		// the HD atlas.
-		if (SystemInfo.maxTextureSize <= 2048 || (Screen.width < 960f && Screen.height < 960f)) {
+		if (SystemInfo.maxTextureSize <= 2048 || (Screen.width < Constants.LOW_DEVICE_FRONTIER && Screen.height < Constants.LOW_DEVICE_FRONTIER)) {
 			Instance.isLowDevice = true;
 		} else {
 			Instance.isLowDevice = false;
