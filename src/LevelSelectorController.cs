@@ -121,7 +121,7 @@ public class LevelSelectorController : MonoBehaviour
 		
 		// Stored before the analytics call because the event's level name is read back from
 		// PlayerPrefs, e.g. room 2 level 7 gives "2-7".
-		PlayerPrefs.SetInt("currentLevelKey",(int)Convert.ToInt16(__leveButton.name));
+		PlayerPrefs.SetInt("currentLevelKey",Convert.ToInt16(__leveButton.name));
 		
 		_tempButton = __leveButton;
 		

@@ -223,9 +223,8 @@ public class RoomSelectorController : MonoBehaviour
 
         PlayerPrefs.Save();
 
-        int c = _scrollSnapRect.GetCurrentRoom();
         Analytics.CustomEvent("Open Level Pack", new System.Collections.Generic.Dictionary<string, object> {
-            { "pack", c }
+            { "pack", _scrollSnapRect.GetCurrentRoom() }
         });
 
 		Destroy(this);
