@@ -66,11 +66,11 @@ public class PanelBase : MonoBehaviour
             {
                 GameObject g = go.transform.GetChild(i).gameObject;
 
-                Button temp = g.GetComponent<Button>();
+                Button button = g.GetComponent<Button>();
 
-                if ( temp )
+                if ( button )
                 {
-                    __buttonsArray.Add( temp );
+                    __buttonsArray.Add( button );
                 }
             }
         }
@@ -118,16 +118,16 @@ public class PanelBase : MonoBehaviour
         // 0.01 of the target and then snaps.
         __pos.y = Mathf.Lerp(__pos.y, _isDroppingDown ? 0 : _height, 0.3f);
 
-        bool __t = false;
+        bool __arrived = false;
         if ( _isDroppingDown )
         {
-            __t = ( __pos.y - 0.01f < 0 );
+            __arrived = ( __pos.y - 0.01f < 0 );
         } else
         {
-            __t = ( __pos.y + 0.01f > _height );
+            __arrived = ( __pos.y + 0.01f > _height );
         }
 
-        if (__t)
+        if (__arrived)
         {
             __pos.y = _isDroppingDown ? 0 : _height;
 

@@ -158,8 +158,8 @@ public class WinPanelController : PanelBase {
 			eliminatorBombs.text = totalBombs.ToString();
 			tempBombs = bombsShots;
 
-			int _ripsNum = PlayerPrefs.GetInt("currentLevelEliminatorKey");
-			string _eLevelKey = "e" + _ripsNum;
+			int _currentLevelEliminatorNumber = PlayerPrefs.GetInt("currentLevelEliminatorKey");
+			string _eLevelKey = "e" + _currentLevelEliminatorNumber;
 
 			LevelState lvlState = LevelController.levelController.earnedLevelState;
 			_scullCount = 1;
@@ -193,7 +193,7 @@ public class WinPanelController : PanelBase {
 			medalEliminator.gameObject.SetActive(false);
 
 			Analytics.CustomEvent("Win Eliminator Level", new Dictionary<string, object> {
-				{ "level", _ripsNum },
+				{ "level", _currentLevelEliminatorNumber },
 				{ "sculls", platinCount }
 			});
 
@@ -294,10 +294,10 @@ public class WinPanelController : PanelBase {
 		// two tweens.
 		iTween.Stop(eliminatorBombs.gameObject, "scaleToLabel");
 
-		Vector3 _tweenDLC = eliminatorBombs.rectTransform.localScale;
-		_tweenDLC.x = 2 * _oldBombCountLabelScale;
-		_tweenDLC.y = 2 * _oldBombCountLabelScale;
-		eliminatorBombs.rectTransform.localScale = _tweenDLC;
+		Vector3 _popScale = eliminatorBombs.rectTransform.localScale;
+		_popScale.x = 2 * _oldBombCountLabelScale;
+		_popScale.y = 2 * _oldBombCountLabelScale;
+		eliminatorBombs.rectTransform.localScale = _popScale;
 
 		iTween.ScaleTo(eliminatorBombs.gameObject, iTween.Hash ("name", "scaleToLabel","scale", new Vector3(_oldBombCountLabelScale, _oldBombCountLabelScale, _oldBombCountLabelScale), "time", 1, "ignoretimescale", true));
 	}
