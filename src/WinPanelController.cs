@@ -159,7 +159,6 @@ public class WinPanelController : PanelBase {
 			tempBombs = bombsShots;
 
 			int _currentLevelEliminatorNumber = PlayerPrefs.GetInt("currentLevelEliminatorKey");
-			string _eLevelKey = "e" + _currentLevelEliminatorNumber;
 
 			LevelState lvlState = LevelController.levelController.earnedLevelState;
 			_scullCount = 1;
@@ -554,11 +553,6 @@ public class WinPanelController : PanelBase {
 			return;
 		}
 		canInteract = false;
-
-		string levelName = "start next cannon level " + PlayerPrefs.GetInt("currentRoom") + "-" + PlayerPrefs.GetInt("currentLevelKey");
-		if (LevelController.levelController.eliminatorLevel) {
-			levelName = "start next eliminator level " + PlayerPrefs.GetInt("currentLevelEliminatorKey");
-		}
 
 		InitGame.Instance.PlayUISound(UISoundType.ButtonClick);
 		// Settles the panel into its final state before leaving.
