@@ -78,7 +78,7 @@ public class EliminatorLevelSelector : MonoBehaviour
     /// </summary>
     void InitButtonsHandler(object sender)
     {       
-        for (int d = containerWithPages.transform.childCount, pageChild = 0; pageChild < d; pageChild++)
+        for (int childCount = containerWithPages.transform.childCount, pageChild = 0; pageChild < childCount; pageChild++)
         {
            
             var _page = containerWithPages.transform.GetChild(pageChild);

@@ -358,11 +358,11 @@ public class InitGame : MonoBehaviour
     public void SetAudioState(bool pInstant = false)
     {
         // Mixer transition time in seconds: 0.5 for a soft change, 0 when pInstant is set.
-        float _pFloat = 0.5f;
+        float _transitionTime = 0.5f;
 
         if (pInstant)
         {
-            _pFloat = 0;
+            _transitionTime = 0;
         }
 
         // Only combinations where UI and game sounds match are mapped; if they differ, no branch
@@ -370,40 +370,40 @@ public class InitGame : MonoBehaviour
         if (uiSoundsOn && gameSoundsOn && musicOn && !levelPaused)
         {
             //enable all
-            allEnableSnapshot.TransitionTo(_pFloat);
+            allEnableSnapshot.TransitionTo(_transitionTime);
         }
         else if (uiSoundsOn && gameSoundsOn && musicOn && levelPaused)
         {
             //enable all paused
-            allEnablePausedSnapshot.TransitionTo(_pFloat);
+            allEnablePausedSnapshot.TransitionTo(_transitionTime);
         }
         else if (uiSoundsOn && gameSoundsOn && !musicOn && !levelPaused)
         {
             //ui on game on music off
-            UIOnGameOnMusicOffSnapshot.TransitionTo(_pFloat);
+            UIOnGameOnMusicOffSnapshot.TransitionTo(_transitionTime);
         }
         else if (!uiSoundsOn && !gameSoundsOn && musicOn && !levelPaused)
         {
 
             //ui off game off music on
-            UIOnGameOffMusicOnSnapshot.TransitionTo(_pFloat);
+            UIOnGameOffMusicOnSnapshot.TransitionTo(_transitionTime);
         }
         else if (uiSoundsOn && gameSoundsOn && !musicOn && levelPaused)
         {
 
             //ui on game on music off paused
-            UIOnGameOnMusicOffPausedSnapshot.TransitionTo(_pFloat);
+            UIOnGameOnMusicOffPausedSnapshot.TransitionTo(_transitionTime);
         }
         else if (!uiSoundsOn && !gameSoundsOn && musicOn && levelPaused)
         {
 
             //ui off game off music on paused
-            UIOnGameOffMusicOnPausedSnapshot.TransitionTo(_pFloat);
+            UIOnGameOffMusicOnPausedSnapshot.TransitionTo(_transitionTime);
         }
         else if (!uiSoundsOn && !gameSoundsOn && !musicOn)
         {
             //all off
-            AllOffSnapshot.TransitionTo(_pFloat);
+            AllOffSnapshot.TransitionTo(_transitionTime);
         }
     }
 
