@@ -31,7 +31,7 @@ public class EliminatorLevelSelector : MonoBehaviour
 	{
         // Level 1 is always unlocked the first time the screen is shown.
         if (!PlayerPrefs.HasKey("e1"))
-            PlayerPrefs.SetInt("e1", 1);
+            PlayerPrefs.SetInt("e1", (int)LevelState.OPENED);
         InitButtonsHandler(null);
 
 		if (_firstOpened == -1)
@@ -78,7 +78,7 @@ public class EliminatorLevelSelector : MonoBehaviour
     /// </summary>
     void InitButtonsHandler(object sender)
     {       
-        for (int d = containerWithPages.transform.childCount, pageChild = 0; pageChild < d; pageChild++)
+        for (int childCount = containerWithPages.transform.childCount, pageChild = 0; pageChild < childCount; pageChild++)
         {
            
             var _page = containerWithPages.transform.GetChild(pageChild);
@@ -93,7 +93,7 @@ public class EliminatorLevelSelector : MonoBehaviour
                     var num = o.name;
                     var key = "e" + num;
                     if (!PlayerPrefs.HasKey(key))
-                        PlayerPrefs.SetInt(key, 0);
+                        PlayerPrefs.SetInt(key, (int)LevelState.CLOSED);
                     var state = (LevelState)PlayerPrefs.GetInt("e" + num);
                     o.GetComponent<LevelButtonController>().SetLevelButton(0, Convert.ToInt16(num), state, true);
                     if (state == LevelState.OPENED)

@@ -146,7 +146,7 @@ public class GameManager {
 
 		// Devices limited to textures of 2048 or less, or with both screen sides under 960, skip
 		// the HD atlas.
-		if (SystemInfo.maxTextureSize <= 2048 || (Screen.width < 960f && Screen.height < 960f)) {
+		if (SystemInfo.maxTextureSize <= 2048 || (Screen.width < Constants.LOW_DEVICE_FRONTIER && Screen.height < Constants.LOW_DEVICE_FRONTIER)) {
 			Instance.isLowDevice = true;
 		} else {
 			Instance.isLowDevice = false;
@@ -713,8 +713,7 @@ public class GameManager {
 
 	#region Info Page
 	private void _PrepareInfoPage() {
-		TextAsset _textAsset = new TextAsset();
-		_textAsset = (TextAsset) Resources.Load("infoText", typeof(TextAsset));
+		TextAsset _textAsset = (TextAsset) Resources.Load("infoText", typeof(TextAsset));
 
 		XmlDocument _infoXMLDoc = new XmlDocument();
 		_infoXMLDoc.LoadXml(_textAsset.text);
@@ -1138,15 +1137,15 @@ public class GameManager {
 			// room. StartNextLevel goes to the boss scene past 20.
 			if (PlayerPrefs.GetInt("currentLevelKey") == 20) {
 				string _r = "room_" + _levelRoomNum;
-				PlayerPrefs.SetInt(_r, 2);
-				instance.deviceDataSaves[_r] = 2;
+				PlayerPrefs.SetInt(_r, (int)RoomState.PASSED);
+				instance.deviceDataSaves[_r] = (int)RoomState.PASSED;
 
 				string k = "room_" + (_levelRoomNum + 1);
 				
 				//open next
-				if (PlayerPrefs.GetInt(k) == 0 || !PlayerPrefs.HasKey(k)) {
-					PlayerPrefs.SetInt(k, 1);
-					instance.deviceDataSaves[k] = 1;
+				if (PlayerPrefs.GetInt(k) == (int)RoomState.CLOSED || !PlayerPrefs.HasKey(k)) {
+					PlayerPrefs.SetInt(k, (int)RoomState.OPENED);
+					instance.deviceDataSaves[k] = (int)RoomState.OPENED;
 				}
             
                 PlayerPrefs.SetInt("ADS_FLAG_1_KEY", 1);
@@ -1155,9 +1154,9 @@ public class GameManager {
 				//open next
 				string _l = "c" + _levelRoomNum + "-" + (PlayerPrefs.GetInt("currentLevelKey") + 1);
 
-				if (PlayerPrefs.GetInt(_l) == 0 || !PlayerPrefs.HasKey(_l)) {
-					PlayerPrefs.SetInt(_l, 1);
-					instance.deviceDataSaves[_l] = 1;
+				if (PlayerPrefs.GetInt(_l) == (int)LevelState.NOT_OPENED || !PlayerPrefs.HasKey(_l)) {
+					PlayerPrefs.SetInt(_l, (int)LevelState.OPENED);
+					instance.deviceDataSaves[_l] = (int)LevelState.OPENED;
 				}
 			}
 
@@ -1210,7 +1209,7 @@ public class GameManager {
 			}
 			
 			//open next			
-			string _e = ("e" + (_currentLevelEliminatorNumber + 1)).ToString();
+			string _e = "e" + (_currentLevelEliminatorNumber + 1);
 			LevelState _curState = (LevelState)PlayerPrefs.GetInt(_e);
 			
 			// The next eliminator level is opened only if it is absent or NOT_OPENED.

@@ -92,7 +92,7 @@ public class LevelSelectorController : MonoBehaviour
 		{
 			string key = "c" + _currentRoom + "-" + o.name;
 			
-			if(!PlayerPrefs.HasKey(key)) PlayerPrefs.SetInt(key,0);
+			if(!PlayerPrefs.HasKey(key)) PlayerPrefs.SetInt(key,(int)LevelState.LEVEL_STATE_CLOSED);
 			
 			// Button object names must be plain level numbers; Convert.ToInt16 throws on any other
 			// name.
@@ -121,7 +121,7 @@ public class LevelSelectorController : MonoBehaviour
 		
 		// Stored before the analytics call because the event's level name is read back from
 		// PlayerPrefs, e.g. room 2 level 7 gives "2-7".
-		PlayerPrefs.SetInt("currentLevelKey",(int)Convert.ToInt16(__leveButton.name));
+		PlayerPrefs.SetInt("currentLevelKey",Convert.ToInt16(__leveButton.name));
 		
 		_tempButton = __leveButton;
 		

@@ -158,8 +158,7 @@ public class WinPanelController : PanelBase {
 			eliminatorBombs.text = totalBombs.ToString();
 			tempBombs = bombsShots;
 
-			int _ripsNum = PlayerPrefs.GetInt("currentLevelEliminatorKey");
-			string _eLevelKey = "e" + _ripsNum;
+			int _currentLevelEliminatorNumber = PlayerPrefs.GetInt("currentLevelEliminatorKey");
 
 			LevelState lvlState = LevelController.levelController.earnedLevelState;
 			_scullCount = 1;
@@ -193,7 +192,7 @@ public class WinPanelController : PanelBase {
 			medalEliminator.gameObject.SetActive(false);
 
 			Analytics.CustomEvent("Win Eliminator Level", new Dictionary<string, object> {
-				{ "level", _ripsNum },
+				{ "level", _currentLevelEliminatorNumber },
 				{ "sculls", platinCount }
 			});
 
@@ -294,10 +293,10 @@ public class WinPanelController : PanelBase {
 		// two tweens.
 		iTween.Stop(eliminatorBombs.gameObject, "scaleToLabel");
 
-		Vector3 _tweenDLC = eliminatorBombs.rectTransform.localScale;
-		_tweenDLC.x = 2 * _oldBombCountLabelScale;
-		_tweenDLC.y = 2 * _oldBombCountLabelScale;
-		eliminatorBombs.rectTransform.localScale = _tweenDLC;
+		Vector3 _popScale = eliminatorBombs.rectTransform.localScale;
+		_popScale.x = 2 * _oldBombCountLabelScale;
+		_popScale.y = 2 * _oldBombCountLabelScale;
+		eliminatorBombs.rectTransform.localScale = _popScale;
 
 		iTween.ScaleTo(eliminatorBombs.gameObject, iTween.Hash ("name", "scaleToLabel","scale", new Vector3(_oldBombCountLabelScale, _oldBombCountLabelScale, _oldBombCountLabelScale), "time", 1, "ignoretimescale", true));
 	}
@@ -554,11 +553,6 @@ public class WinPanelController : PanelBase {
 			return;
 		}
 		canInteract = false;
-
-		string levelName = "start next cannon level " + PlayerPrefs.GetInt("currentRoom") + "-" + PlayerPrefs.GetInt("currentLevelKey");
-		if (LevelController.levelController.eliminatorLevel) {
-			levelName = "start next eliminator level " + PlayerPrefs.GetInt("currentLevelEliminatorKey");
-		}
 
 		InitGame.Instance.PlayUISound(UISoundType.ButtonClick);
 		// Settles the panel into its final state before leaving.
