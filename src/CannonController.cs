@@ -367,20 +367,20 @@ public class CannonController : MonoBehaviour {
 		} else {
 			// The gradual turn moves at most 4 degrees per call toward the target, clamped so it
 			// never passes it.
-			float time1 = _dulo.localRotation.eulerAngles.z;
-			float time2 = Mathf.Sign(_duloRotation - time1) * 4f;
-			float time3 = time1 + time2;
-			float time4 = time3;
-			float time5 = _duloRotation;
-			if (time2 > 0f) {
-				time5 = _duloRotation;
-				time4 = time3;	
+			float currentAngle = _dulo.localRotation.eulerAngles.z;
+			float stepAngle = Mathf.Sign(_duloRotation - currentAngle) * 4f;
+			float nextAngle = currentAngle + stepAngle;
+			float minAngle = nextAngle;
+			float maxAngle = _duloRotation;
+			if (stepAngle > 0f) {
+				maxAngle = _duloRotation;
+				minAngle = nextAngle;	
 			} else {
-				time5 = time3;
-				time4 = _duloRotation;	
+				maxAngle = nextAngle;
+				minAngle = _duloRotation;	
 			}
-			time3 = Mathf.Clamp(time3, time4, time5);
-			_dulo.localRotation = Quaternion.Euler(0f, 0f, time3);
+			nextAngle = Mathf.Clamp(nextAngle, minAngle, maxAngle);
+			_dulo.localRotation = Quaternion.Euler(0f, 0f, nextAngle);
 		}
 	}
 	
