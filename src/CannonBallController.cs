@@ -58,7 +58,7 @@ public class CannonBallController : MovieClipBase
 		order = order + 50;
 		_rigidBody.mass = cannonBallMass;
 		
-		GameObject fireObject = (GameObject)Instantiate(explosionPrefab);
+		GameObject fireObject = Instantiate(explosionPrefab);
 		_explosionController = fireObject.GetComponent<ExplosionController>();
 		
 		// The explosion is parked far away and kept inactive until Explode moves it to the bomb.

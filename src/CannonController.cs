@@ -310,7 +310,7 @@ public class CannonController : MonoBehaviour {
 
 			if (!LevelController.levelController.tutorialLevel) {		
 				if (LevelController.levelController.lastTouchController == null) {
-					LevelController.levelController.lastTouchController = ((GameObject)Instantiate(LevelController.levelController.lastTouchPrefab)).GetComponent<LastTouchController>();
+					LevelController.levelController.lastTouchController = Instantiate(LevelController.levelController.lastTouchPrefab).GetComponent<LastTouchController>();
 					LevelController.levelController.lastTouchController.Init();
 				}
 				LevelController.levelController.lastTouchController.ChangePosition(_fingerPosition);
@@ -327,7 +327,7 @@ public class CannonController : MonoBehaviour {
 	/// the placed bomb's one second delay.
 	/// </summary>
 	private CannonBallController createBomb(GameObject prefabB) {
-		GameObject cannonBallObj = (GameObject)Instantiate(prefabB);
+		GameObject cannonBallObj = Instantiate(prefabB);
 		CannonBallController cannonBallController = cannonBallObj.GetComponent<CannonBallController>();
 		cannonBallController.radiusExplosion = radiusExplosion;
 		cannonBallController.pushPower = pushPower;

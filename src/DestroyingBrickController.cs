@@ -60,7 +60,7 @@ public class DestroyingBrickController : MovieClipBase {
 
 		for(int iterPiece = 0; iterPiece < _pieceControllers.Length ; iterPiece++) 
 		{
-			GameObject piece = Instantiate(piecesForBrick[iterPiece]) as GameObject;
+			GameObject piece = Instantiate(piecesForBrick[iterPiece]);
 
 			piece.transform.eulerAngles = new Vector3(0, 0, Random.Range(0, 360));
 

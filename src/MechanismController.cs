@@ -49,7 +49,7 @@ public class MechanismController : MovieClipBase {
 
 	void _Bulk()
 	{
-		GameObject __bulk = Instantiate(bulkPrefab) as GameObject;
+		GameObject __bulk = Instantiate(bulkPrefab);
 		__bulk.transform.position = _bulkPosition;
         __bulk.GetComponent<MechanismBulkController>().Init();
 

@@ -72,11 +72,11 @@ public class MeteorsCreatorController : MonoBehaviour {
 
         if (Random.Range(0f,1f) > 0.5f)
         {
-            __oneMeteorit = Instantiate(smallMeteorPrefab) as GameObject;
+            __oneMeteorit = Instantiate(smallMeteorPrefab);
         }
         else
         {
-            __oneMeteorit = Instantiate(bigMeteorPrefab) as GameObject;
+            __oneMeteorit = Instantiate(bigMeteorPrefab);
         }
 
 

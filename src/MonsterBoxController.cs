@@ -107,7 +107,7 @@ public class MonsterBoxController : StaticMovieClip
 				{
 					// Monsters are created and initialised up front and kept inactive, so Explode
 					// only has to reparent and enable them.
-					GameObject createdPersonGO = (GameObject) Instantiate(monstersPrefabs[i]);
+					GameObject createdPersonGO = Instantiate(monstersPrefabs[i]);
 					createdPersonGO.transform.position = position;
 					createdPersonGO.transform.parent = transform;
 

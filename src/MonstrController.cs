@@ -225,7 +225,7 @@ public class MonstrController : MovieClipBase
 		#region Init графаны
 		// Blood and pieces are parked off-screen at (50, 50) and (50, 60) and disabled, so death
 		// only has to move and enable them.
-		GameObject bloodsObject = (GameObject)Instantiate (bloodPrefabs[Random.Range(0, bloodPrefabs.Length)]);
+		GameObject bloodsObject = Instantiate (bloodPrefabs[Random.Range(0, bloodPrefabs.Length)]);
 		
 		bloodsObject.transform.position = new Vector3 (50, 50f, 0f);
 		this.bloodController = bloodsObject.GetComponent<BloodController>();
@@ -243,7 +243,7 @@ public class MonstrController : MovieClipBase
 	{
 		for(int i=0; i<this.piecesControllers.Length; i++)
 		{
-			GameObject pieceObj = (GameObject)Instantiate (this.pieces[i]);
+			GameObject pieceObj = Instantiate (this.pieces[i]);
 			pieceObj.transform.position = new Vector3(50f, 60f, 0f);
 			pieceObj.transform.eulerAngles = new Vector3(0f, 0f, (float)Random.Range (0, 360));
 			
