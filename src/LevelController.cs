@@ -214,8 +214,8 @@ public class LevelController : MonoBehaviour {
 			if (_skyNightRenderer) {
 				_skyNightRenderer.gameObject.transform.localScale *= 1.05f;
 			}
-			_theMoon = GameObject.Find ("theMoon") as GameObject;
-			_theSun = GameObject.Find ("theSun") as GameObject;
+			_theMoon = GameObject.Find ("theMoon");
+			_theSun = GameObject.Find ("theSun");
 			if (_theMoon != null && _theSun != null) {
 				_theMoon.GetComponent<SpriteRenderer> ().sortingLayerName = "Moon";
 				_theSun.GetComponent<SpriteRenderer> ().sortingLayerName = "Moon";
@@ -239,11 +239,11 @@ public class LevelController : MonoBehaviour {
 		oldLevelAsVolume = levelControllerAS.volume;
 	}
 	private void Start () {
-		GameObject syncronizedObject = GameObject.Find ("work_back") as GameObject;
+		GameObject syncronizedObject = GameObject.Find ("work_back");
 		if (syncronizedObject) {
 			Destroy (syncronizedObject);
 		}
-		_levelUI = Instantiate (levelUIPrefab) as GameObject;
+		_levelUI = Instantiate (levelUIPrefab);
 		_levelUIController = _levelUI.GetComponent<LevelUIController> ();
 		_levelUIController.InitUILevel ();
 		
@@ -785,7 +785,7 @@ public class LevelController : MonoBehaviour {
 		}
 		_pauseMenu.GetComponent<PauseMenuController>().StopPlusButtonShaking();
 		_pauseMenu.GetComponent<PauseMenuController>().SetActiveButtons(false);
-		_shopPanel = Instantiate (shopPanelPrefabAlls) as GameObject;
+		_shopPanel = Instantiate (shopPanelPrefabAlls);
 		GameManager.Instance.gameState = GameState.SHOP;
 	}
 	private void _CloseShopPanel (object sender) {
@@ -814,13 +814,13 @@ public class LevelController : MonoBehaviour {
 		GameManager.Instance.HandleCloudBombsSync (true);
 		GameManager.Instance.gameState = GameState.RATING;
 		_winPanel.SetActive (false);
-		ratingSubPanelsController = (Instantiate (panelFreeBombsGivenPrefab) as GameObject).GetComponent<MessageBoxController>();
+		ratingSubPanelsController = Instantiate (panelFreeBombsGivenPrefab).GetComponent<MessageBoxController>();
 		ratingSubPanelsController.actionByClose = OpenRatingPanel;
 		ratingSubPanelsController.SetText (ratingSubPanelsController.messageText.text.Replace ("jopaX", 50.ToString ()));
 		Analytics.CustomEvent("Rating popup");
 	}
 	private void OpenRatingPanel () {
-		ratingPanelController = (Instantiate (panelRatingPrefab) as GameObject).GetComponent<RatingPanelController>();
+		ratingPanelController = Instantiate (panelRatingPrefab).GetComponent<RatingPanelController>();
 		ratingPanelController.actionByClose = CloseRating;
 		ratingPanelController.actionByRate = ThanksForRating;
 	}
@@ -828,7 +828,7 @@ public class LevelController : MonoBehaviour {
 		returnInGameToShowThanksForRating = false;
 		Destroy (ratingPanelController.gameObject);
 		ratingPanelController = null;
-		ratingSubPanelsController = (Instantiate (panelThanksForRatingPrefab) as GameObject).GetComponent<MessageBoxController>();
+		ratingSubPanelsController = Instantiate (panelThanksForRatingPrefab).GetComponent<MessageBoxController>();
 		ratingSubPanelsController.actionByClose = CloseRating;
 		ratingSubPanelsController.destroyBoxWhenClose = false;
 	}
@@ -843,7 +843,7 @@ public class LevelController : MonoBehaviour {
 			return;
 		}
 		GameManager.Instance.gameState = GameState.PAUSE;
-		_pauseMenu = Instantiate (pauseMenuPrefabAll) as GameObject;
+		_pauseMenu = Instantiate (pauseMenuPrefabAll);
 		_pauseMenuChild = _pauseMenu.transform.GetChild (0).GetComponent<RectTransform> ();
 		if (!eliminatorLevel) {
 			CancelInvoke ("_CanControlCannon");
@@ -1005,7 +1005,7 @@ public class LevelController : MonoBehaviour {
 
 		Invoke ("StopAmbient", 0.1f);
 
-		_winPanel = Instantiate (winPanelPrefab) as GameObject;
+		_winPanel = Instantiate (winPanelPrefab);
 	}
 	void StopAmbient () {
 		if (bossLevel) {
