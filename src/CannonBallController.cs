@@ -58,16 +58,16 @@ public class CannonBallController : MovieClipBase
 		order = order + 50;
 		_rigidBody.mass = cannonBallMass;
 		
-		GameObject fireObject = Instantiate(explosionPrefab);
-		_explosionController = fireObject.GetComponent<ExplosionController>();
+		GameObject explosionObject = Instantiate(explosionPrefab);
+		_explosionController = explosionObject.GetComponent<ExplosionController>();
 		
 		// The explosion is parked far away and kept inactive until Explode moves it to the bomb.
-		fireObject.transform.position = new Vector3(50f, 50f, 0f);
+		explosionObject.transform.position = new Vector3(50f, 50f, 0f);
 		_explosionController.explosionRadius = radiusExplosion;
 		_explosionController.pushPower = pushPower;
 		
 		_explosionController.InitExplosion();
-		fireObject.SetActive(false);
+		explosionObject.SetActive(false);
 	}
 	
 	public void MakeBombLive()
