@@ -42,10 +42,10 @@ public class BlobController : MovieClipBase {
     /// within touchArea of the tap.
     /// </summary>
     private void _Touch (Vector3 __pos) {
-        Collider2D[] _boss;
+        Collider2D[] _hitColliders;
         __pos = Camera.main.ScreenToWorldPoint (__pos);
-        _boss = Physics2D.OverlapCircleAll ((Vector2)__pos, touchArea);
-        foreach (Collider2D _col in _boss)
+        _hitColliders = Physics2D.OverlapCircleAll ((Vector2)__pos, touchArea);
+        foreach (Collider2D _col in _hitColliders)
             if (_col.gameObject == gameObject) {
                 _Break();
                 break;
