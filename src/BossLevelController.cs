@@ -161,8 +161,8 @@ public class BossLevelController : MonoBehaviour {
 
     public void _StopLivesRecovering()
     {
-        // 0 is taken as the first BossStates value; no coroutine is stopped in that state.
-        if (_bossState == 0)
+        // No coroutine is stopped while the boss is in the cloud.
+        if (_bossState == BossStates.IN_CLOUD)
             return;
         StopAllCoroutines();
     }
@@ -184,7 +184,7 @@ public class BossLevelController : MonoBehaviour {
 
     private void _DisappearInCloud ()
     {
-        if (_bossState == 0)
+        if (_bossState == BossStates.IN_CLOUD)
             return;
         _bossState = BossStates.IN_CLOUD;
         GameObject _newCloud = Instantiate(bossCloudPrefab);
@@ -213,7 +213,7 @@ public class BossLevelController : MonoBehaviour {
     {
         // Hits are ignored while dying or already taking damage, so one hit counts per damage
         // cycle.
-        if (_bossState == 0 || _bossState == BossStates.DYING || _bossState == BossStates.DAMAGING)
+        if (_bossState == BossStates.IN_CLOUD || _bossState == BossStates.DYING || _bossState == BossStates.DAMAGING)
             return;
         if (!LevelController.levelController)
             return;
