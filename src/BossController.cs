@@ -41,7 +41,7 @@ public class BossController : MovieClipBase {
 
     private BloodController bloodController;
 
-    public static int iii = 0;
+    public static int idleCounter = 0;
 
     public void PreloadSounds()
     {
@@ -101,7 +101,7 @@ public class BossController : MovieClipBase {
     /// </summary>
     public void PlayIdle ()
     {
-        int anim = 1;
+        int times = 1;
         int currentValue = Random.Range(0, idleAnimations.Length);
 
         if (animationWhenHasVelocity > -1 && _bossRigidBody.bodyType != RigidbodyType2D.Static)
@@ -117,9 +117,9 @@ public class BossController : MovieClipBase {
             }
         }
 
-        iii++;
-        if (iii == 4)
-            iii = 0;
+        idleCounter++;
+        if (idleCounter == 4)
+            idleCounter = 0;
 
         oldAnimationNum = currentValue;
 
@@ -137,7 +137,7 @@ public class BossController : MovieClipBase {
 
         // The "wink" idle plays twice.
         if (_currentAnim == "wink")
-            anim = 2;
+            times = 2;
 
         // Sounds are matched to idles by index, so a non-empty array needs at least as many
         // entries as idleAnimations.
@@ -149,7 +149,7 @@ public class BossController : MovieClipBase {
 
             
 
-        _animation.PlayAnimation(_currentAnim, _EndOfIdleAnimation, false, false, anim, idleFreqFramesAnim);
+        _animation.PlayAnimation(_currentAnim, _EndOfIdleAnimation, false, false, times, idleFreqFramesAnim);
     }
 
     private void _EndOfIdleAnimation ()
