@@ -121,14 +121,14 @@ public class BaseActor : MonoBehaviour {
 	public void DestroyJointsReferences() {
 		// Removes joints on this object and joints elsewhere registered through AddJoint, skipping
 		// ones already destroyed.
-		Joint2D[] __j = GetComponents<Joint2D>();
-		foreach (Joint2D _j in __j) {
-			Object.Destroy(_j);
+		Joint2D[] __ownJoints = GetComponents<Joint2D>();
+		foreach (Joint2D __joint in __ownJoints) {
+			Object.Destroy(__joint);
 		}
 
-		foreach (Joint2D __jj in _jointReferecncesList) {
-			if (__jj) {
-				Object.Destroy(__jj);
+		foreach (Joint2D __joint in _jointReferecncesList) {
+			if (__joint) {
+				Object.Destroy(__joint);
 			}
 		}
 	}
