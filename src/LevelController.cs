@@ -197,7 +197,7 @@ public class LevelController : MonoBehaviour {
 		Debug.Log ("total monsters on level: " + _totalMonsters);
 		Debug.Log ("Screen size: " + Screen.width + ", " + Screen.height);
 		if (InitGame.DEBUG) {
-			GameObject fpsCounterGo = Instantiate (fpsCounterPrefab);
+			Instantiate (fpsCounterPrefab);
 		}
 		Time.timeScale = 1.0f;
 		// The day and night setup runs only when a BackNight object exists and the level is not a

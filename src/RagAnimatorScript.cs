@@ -38,7 +38,6 @@ public class RagAnimatorScript : MonoBehaviour
 			return;
 		}
 		_isPlaying = true;
-		int __childCount = transform.childCount;
 		string __nameAnimation = animationNames[Random.Range(0, animationNames.Length)];
 		// Random.Range with ints excludes the upper bound, so maxTimes + 1 allows 1 through
 		// maxTimes plays.
