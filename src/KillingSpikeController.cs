@@ -4,7 +4,7 @@ public class KillingSpikeController : MonoBehaviour
 {
     public GameObject objectToMessage;
 
-    private DamagingAndKillingWithTriggerObject _damagingObjectObject;
+    private DamagingAndKillingWithTriggerObject _damagingObjectWithTrigger;
     private DamagingAndKillingObject _damagingObjectWithoutTrigger;
 
     void Start()
@@ -13,7 +13,7 @@ public class KillingSpikeController : MonoBehaviour
         // the hit.
         if (objectToMessage.GetComponent<DamagingAndKillingWithTriggerObject>())
         {
-            _damagingObjectObject = objectToMessage.GetComponent<DamagingAndKillingWithTriggerObject>();
+            _damagingObjectWithTrigger = objectToMessage.GetComponent<DamagingAndKillingWithTriggerObject>();
         }
         if (objectToMessage.GetComponent<DamagingAndKillingObject>())
         {
@@ -27,9 +27,9 @@ public class KillingSpikeController : MonoBehaviour
     /// </summary>
     void OnTriggerEnter2D(Collider2D __colliderObj)
     {
-        if(_damagingObjectObject)
+        if(_damagingObjectWithTrigger)
         {
-            _damagingObjectObject.Killing(__colliderObj);
+            _damagingObjectWithTrigger.Killing(__colliderObj);
         }
         if (_damagingObjectWithoutTrigger)
         {
